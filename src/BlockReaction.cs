@@ -1,0 +1,8 @@
+/// <summary>
+/// What a block does to the striker's sword.
+/// </summary>
+public enum BlockReaction
+{
+	KnockAside,
+	KnockAsideHard
+}

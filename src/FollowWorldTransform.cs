@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Keeps a UI element over a point in the world.
+/// </summary>
+public class FollowWorldTransform : MonoBehaviour
+{
+    public void UpdatePosition()
+    {
+    }
+}

@@ -1,0 +1,5 @@
+public enum GarbageState
+{
+	ReadyToCollect,
+	InGarbageShute
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Animates a speaker while it talks.
+/// </summary>
+public interface ISpeechAnimator
+{
+}

@@ -1,0 +1,11 @@
+public enum MechBodyPartType
+{
+	Head,
+	Torso,
+	Spine,
+	LeftArm,
+	RightArm,
+	LeftLeg,
+	RightLeg,
+	PowerCrystal
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class TimeManager : Singleton<TimeManager>
+{
+	public void SetTimeScaleForSeconds(float timeScale, float seconds)
+	{
+	}
+}

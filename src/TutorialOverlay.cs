@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Shows the controls.
+/// </summary>
+public class TutorialOverlay : MonoBehaviour
+{
+	public void Show()
+	{
+		gameObject.SetActive(true);
+	}
+}

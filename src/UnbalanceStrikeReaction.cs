@@ -1,0 +1,8 @@
+/// <summary>
+/// What a blocked strike does to the defender.
+/// </summary>
+public enum UnbalanceStrikeReaction
+{
+	None,
+	KnockAwaySword
+}

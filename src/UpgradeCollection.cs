@@ -1,0 +1,36 @@
+using UnityEngine;
+
+/// <summary>
+/// The upgrades a character has.
+/// </summary>
+public class UpgradeCollection : MonoBehaviour
+{
+    public void InitializeUpgrades()
+    {
+    }
+
+    public bool HasUpgrade(UpgradeType upgradeType)
+    {
+        return false;
+    }
+
+    public T GetUpgrade<T>(UpgradeType upgradeType) where T : UpgradeDescription
+    {
+        return null;
+    }
+
+    public int GetUpgradedInt(UpgradeType upgradeType, float baseValue)
+    {
+        return 0;
+    }
+
+    public float GetUpgradedFloat(UpgradeType upgradeType, float baseValue)
+    {
+        return 0f;
+    }
+
+    public int GetUpgradeLevel(UpgradeType upgradeType)
+    {
+        return 0;
+    }
+}

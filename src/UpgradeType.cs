@@ -1,0 +1,12 @@
+public enum UpgradeType
+{
+	BowUnlock,
+	KickUnlock,
+	KickPower,
+	EnergyCapacity,
+	EnergyRecharge,
+	BlockSwords,
+	UnbalanceOpponent,
+	ArrowWidth,
+	GoodForm
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Parent of the objects that outlive a level, such as the player.
+/// </summary>
+public class WorldRoot : Singleton<WorldRoot>
+{
+}
