@@ -1,11 +1,23 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
-/// The scene the game's managers expect, built as the engine's scene file would hold it.
+/// The scene the game's managers expect, built as the engine's scene file would hold it: the
+/// managers with their inspector values, the world roots, the rooms, the lift, the upgrade station
+/// and the UI. Below the arena (floor at y 0) one lift shaft holds the upgrade room (y -20) and the
+/// start area (y -40); each room's floor ends where the lift's begins.
 /// </summary>
 public static partial class GameScene
 {
+    /// <summary>
+    /// The scene objects the host built, by type, so that a command can reach one even while it is
+    /// inactive.
+    /// </summary>
+    public static readonly Dictionary<Type, Component> Objects = new Dictionary<Type, Component>();
+
     /// <summary>
     /// An object built inactive, its component's fields set, then activated, as a scene load does.
     /// </summary>
@@ -20,6 +32,194 @@ public static partial class GameScene
         T component = gameObject.AddComponent<T>();
         setFields?.Invoke(component);
         gameObject.SetActive(true);
+        Objects[typeof(T)] = component;
         return component;
+    }
+
+    public static Transform Node(string name, Transform parent, Vector3 localPosition)
+    {
+        var node = new GameObject(name).transform;
+        node.SetParent(parent, false);
+        node.localPosition = localPosition;
+        return node;
+    }
+
+    /// <summary>
+    /// A solid box the characters stand on: a Floor, tagged as the environment.
+    /// </summary>
+    public static void Floor(string name, Transform parent, Vector3 topCenter, Vector3 size)
+    {
+        Transform floor = Node(name, parent, topCenter - new Vector3(0f, size.y / 2f, 0f));
+        floor.gameObject.tag = "Environment";
+        floor.gameObject.AddComponent<Collider>().size = size;
+        floor.gameObject.AddComponent<Floor>();
+    }
+
+    static T panel<T>(string name, Transform ui, bool isShown = true) where T : Component
+    {
+        T component = Make<T>(name, null, ui);
+        component.gameObject.SetActive(isShown);
+        return component;
+    }
+
+    static Text label(string name, Transform parent) => Make<Text>(name, null, parent);
+
+    /// <summary>
+    /// Builds the whole scene; the first frame then starts the game (GameFlowManager.Start).
+    /// </summary>
+    public static void Build(string saveFolder)
+    {
+        Engine.Reset();
+        Objects.Clear();
+        Application.persistentDataPath = saveFolder;
+        Directory.CreateDirectory(saveFolder);
+
+        Transform managers = new GameObject("Managers").transform;
+        Make<GlobalEventManager>("GlobalEventManager", null, managers);
+        Make<DelegateScheduler>("DelegateScheduler", null, managers);
+        Make<DataRepository>("DataRepository", null, managers);
+        Make<TimeManager>("TimeManager", null, managers);
+        Make<InputManager>("InputManager", null, managers);
+        Transform world = Make<WorldRoot>("World").transform;
+        Make<LevelSpecificWorldRoot>("Level");
+        Make<GarbageWorldRoot>("Garbage");
+        Make<CharacterTracker>("CharacterTracker", null, managers);
+        Make<AIManager>("AIManager", null, managers);
+
+        buildPrefabs();
+        Make<LevelManager>("LevelManager", m => { m.PathUnderAssets = "Levels"; m.CurrentLevelOverride = -1; }, managers);
+        Make<HumanFactsManager>("HumanFactsManager", m =>
+        {
+            m.SpreadsheetPathUnderAssets = "HumanFacts";
+            m.AgeRange = new MinMaxRange { Min = 18, Max = 70 };
+            m.FavouriteColors = new[]
+            {
+                new HumanFavouriteColor { ColorName = "Red", ColorValue = new Color(0.9f, 0.2f, 0.2f) },
+                new HumanFavouriteColor { ColorName = "Green", ColorValue = new Color(0.2f, 0.8f, 0.3f) },
+                new HumanFavouriteColor { ColorName = "Blue", ColorValue = new Color(0.2f, 0.4f, 0.9f) }
+            };
+        }, managers);
+        Make<MetagameProgressManager>("MetagameProgressManager", m => m.NumEscapedHumansForFinalBattle = 3, managers);
+        Make<SettingsManager>("SettingsManager", m =>
+        {
+            m.MinMouseSensitivity = 0.2f;
+            m.MaxMouseSensitivity = 5f;
+            m.DefaultMouseSensitivity = 1f;
+            m.DefaultSubtitles = true;
+            m.DefaultSoundVolume = 0.8f;
+            m.DefaultMusicVolume = 0.6f;
+        }, managers);
+        Make<CutSceneManager>("CutSceneManager", m => m.ConstructionTime = 3f, managers);
+        Make<CloneManager>("CloneManager", null, managers);
+        Make<UpgradeManager>("UpgradeManager", null, managers);
+        Make<GarbageManager>("GarbageManager", null, managers);
+        Make<EmperorArrivalManager>("EmperorArrivalManager", null, managers);
+        Camera titleCamera = Make<Camera>("TitleScreenCamera");
+        Make<ArenaCameraManager>("ArenaCameraManager", m => m.TitleScreenCamera = titleCamera, managers);
+
+        Transform ui = new GameObject("UI").transform;
+        buildAudio(ui);
+
+        // The rooms around the lift shaft at x 0, z -15.
+        Transform rooms = Node("Rooms", null, Vector3.zero);
+        Floor("StartRoomFloor", rooms, new Vector3(0f, -40f, -21f), new Vector3(8f, 0.2f, 8f));
+        Floor("UpgradeRoomFloor", rooms, new Vector3(0f, -20f, -21f), new Vector3(8f, 0.2f, 8f));
+        Transform startSpawn = Node("StartRoomSpawnPoint", rooms, new Vector3(0f, -40f, -21f));
+        Transform upgradeSpawn = Node("UpgradeRoomSpawnPoint", rooms, new Vector3(0f, -20f, -21f));
+        ArenaLift lift = Make<ArenaLift>("ArenaLift", l =>
+        {
+            l.MoveUpHash = new ITweenHash { TimeToTravel = 4f };
+            l.StartAreaStop = Node("StartAreaStop", rooms, new Vector3(0f, -40f, -15f));
+            l.UpgradeRoomStop = Node("UpgradeRoomStop", rooms, new Vector3(0f, -20f, -15f));
+            l.ArenaStop = Node("ArenaStop", rooms, new Vector3(0f, 0f, -15f));
+            Collider inside = l.gameObject.AddComponent<Collider>();
+            inside.isTrigger = true;
+            inside.center = new Vector3(0f, 1f, 0f);
+            inside.size = new Vector3(3.6f, 2f, 3.6f);
+            Floor("LiftFloor", l.transform, Vector3.zero, new Vector3(4f, 0.2f, 4f));
+        });
+        lift.transform.position = new Vector3(0f, -40f, -15f);
+        Make<ArenaLiftManager>("ArenaLiftManager", m => m.Lift = lift, managers);
+        buildUpgradeStation(rooms, ui);
+
+        Make<GameFlowManager>("GameFlowManager", m =>
+        {
+            m.PlayerPrefab = _playerPrefab;
+            m.StartRoomSpawnPoint = startSpawn;
+            m.UpgradeRoomSpawnPoint = upgradeSpawn;
+            m.CommentatorDelayAfterRoundEnd = 2f;
+            m.AnnouncerDelayAfterRoundEnd = 1f;
+            m.VictoryMusicDelayAfterRoundEnd = 3f;
+        }, managers);
+
+        buildUI(ui);
+    }
+
+    static void buildUI(Transform ui)
+    {
+        EnergyUI energy = Make<EnergyUI>("EnergyUI", e => e.ErrorDisplayTime = 2f, ui);
+        energy.EnergyLabel = label("EnergyLabel", energy.transform);
+        energy.ErrorLabel = label("ErrorLabel", energy.transform);
+        SettingsMenu settings = Make<SettingsMenu>("SettingsMenu", s =>
+        {
+            s.InvertMouseToggle = Make<Toggle>("InvertMouse", t => t.onValueChanged = v => s.OnInvertMouseValueChanged(), s.transform);
+            s.MouseSensitivitySlider = Make<Slider>("MouseSensitivity", t => t.onValueChanged = v => s.OnMouseSensitivityValueChanged(), s.transform);
+            s.ScreenResolutionDropDown = Make<Dropdown>("ScreenResolution", t => t.onValueChanged = v => s.OnScreenResolutionChanged(), s.transform);
+            s.QualityDropDown = Make<Dropdown>("Quality", t => t.onValueChanged = v => s.OnQualityValueChanged(), s.transform);
+            s.SoundVolume = Make<Slider>("SoundVolume", t => t.onValueChanged = v => s.OnSoundVolumeChanged(), s.transform);
+            s.MusicVolume = Make<Slider>("MusicVolume", t => t.onValueChanged = v => s.OnMusicVolumeChanged(), s.transform);
+            s.SubtitlesToggle = Make<Toggle>("Subtitles", t => t.onValueChanged = v => s.OnSubtitleValueChanged(), s.transform);
+        }, ui);
+        settings.gameObject.SetActive(false);
+        Make<HumanFactsUI>("HumanFactsUI", h =>
+        {
+            h.NextHumanLabel = label("NextHuman", h.transform);
+            h.NameLabel = label("Name", h.transform);
+            h.OccupationLabel = label("Occupation", h.transform);
+            h.AgeLabel = label("Age", h.transform);
+            h.FavColorLabel = label("FavColor", h.transform);
+        }, ui);
+
+        Make<GameUIRoot>("GameUIRoot", root =>
+        {
+            root.EnergyUI = energy;
+            root.SettingsMenu = settings;
+            root.CloneUI = panel<CloneUI>("CloneUI", ui);
+            root.TitleScreenUI = panel<TitleScreenUI>("TitleScreenUI", ui);
+            root.FeedbackOverlay = panel<FeedbackOverlay>("FeedbackOverlay", ui, false);
+            root.WinLoseDialog = panel<WinLoseDialog>("WinLoseDialog", ui, false);
+            root.EscMenu = panel<EscMenu>("EscMenu", ui, false);
+            root.UpgradeUI = panel<UpgradeUI>("UpgradeUI", ui, false);
+            root.TutorialOverlay = panel<TutorialOverlay>("TutorialOverlay", ui, false);
+            root.TutorialOverlay.DisplayTime = 5f;
+            root.TutorialOverlayBow = panel<TutorialOverlayBow>("TutorialOverlayBow", ui, false);
+            root.TutorialOverlayBow.DisplayTime = 5f;
+        }, ui);
+    }
+
+    static void buildUpgradeStation(Transform rooms, Transform ui)
+    {
+        Make<UpgradeStation>("UpgradeStation", s =>
+        {
+            s.transform.SetParent(rooms, false);
+            s.transform.position = new Vector3(3f, -20f, -23f);
+            s.RobotAnimator = s.gameObject.AddComponent<Animator>();
+            s.RobotAnimator.runtimeAnimatorController = robotAnimation();
+            s.RobotSpine = Make<ITweenMover>("RobotSpine", null, s.transform);
+            s.PlayerHandParent = Node("Hand", s.RobotSpine.transform, new Vector3(0f, 1f, 1f));
+            s.UpgradeCamera = Node("UpgradeCamera", s.transform, new Vector3(0f, 2f, 3f));
+            s.PressETarget = Node("PressETarget", s.transform, new Vector3(0f, 0f, 1.5f));
+            s.MaxActivationDistance = 2f;
+            s.FacePlayerHash = new ITweenHash { TimeToTravel = 0.4f };
+            s.FaceForwardHash = new ITweenHash { TimeToTravel = 0.4f };
+            s.MoveToHandTime = 0.4f;
+            s.CameraMoveTime_Grab = 0.5f;
+            s.CameraMoveTime_Release = 0.5f;
+            s.CameraMoveTime_ReleaseAfterUpgrade = 0.5f;
+            s.UpgradePressE = Make<FollowWorldTransform>("UpgradePressE", f => f.Target = s.PressETarget, ui).gameObject;
+            s.UpgradePressE.AddComponent<Animator>();
+            s.UpgradeAvailableLabel = label("UpgradeAvailableLabel", ui).gameObject;
+            s.UpgradeNotAvailableLabel = label("UpgradeNotAvailableLabel", ui).gameObject;
+        });
     }
 }

@@ -59,8 +59,13 @@ public class Character : MonoBehaviour
     {
     }
 
+    /// <summary>
+    /// Reports the death to the game, as CharacterKilled with this character.
+    /// </summary>
     protected virtual void onDeath()
     {
+        _isAlive = false;
+        Singleton<GlobalEventManager>.Instance.Dispatch<Character>(GlobalEvents.CharacterKilled, this);
     }
 
     public virtual void OnBodyPartsDamaged(MechBodyPart damagedBodyPart, List<MechBodyPart> disconnectedBodyParts, Vector3 impactDirection, int attackID, bool knockbackOnImpact)
@@ -74,6 +79,10 @@ public class Character : MonoBehaviour
 
     public void Kill()
     {
+        if (_isAlive)
+        {
+            onDeath();
+        }
     }
 
     public void SetUpKeyDown(bool value)
@@ -141,8 +150,17 @@ public class Character : MonoBehaviour
         _horizontalCursorMovement = value;
     }
 
+    /// <summary>
+    /// The yaw that turns the body from the facing toward the move direction: none when standing
+    /// or strafing, and measured from the back when moving backwards, so a diagonal turns 45 degrees.
+    /// </summary>
     protected float getRotationDiffFromMove(bool isMoving, bool downKeyDown, bool upKeyDown, bool leftKeyDown, bool rightKeyDown, Vector3 moveDirection)
     {
-        return 0f;
+        if (!isMoving || leftKeyDown || rightKeyDown)
+        {
+            return 0f;
+        }
+        Vector3 facing = downKeyDown ? -transform.forward : transform.forward;
+        return Mathf.DeltaAngle(WorldQueries.GetRotationYFromDirection(facing), WorldQueries.GetRotationYFromDirection(moveDirection));
     }
 }

@@ -1,13 +1,35 @@
 using UnityEngine;
 
+/// <summary>
+/// The scripted scenes: a new human's construction with the first level's intro.
+/// </summary>
 public class CutSceneManager : Singleton<CutSceneManager>
 {
+	public float ConstructionTime;
+
+	private string _firstLevelIntroOverride;
+	private AudioClipDefinition _musicOverride;
+
 	public void HideCutsceneGameObjects()
 	{
 	}
 
+	/// <summary>
+	/// Plays the first level's intro, or the override set for it once, and takes the construction
+	/// props off the new human when the construction ends.
+	/// </summary>
 	public void StartConstructionSequence(FirstPersonMover player)
 	{
+		string intro = _firstLevelIntroOverride ?? "Level1Intro";
+		_firstLevelIntroOverride = null;
+		Singleton<SpeechAudioManager>.Instance.PlaySequence(intro);
+		Singleton<DelegateScheduler>.Instance.Schedule(() =>
+		{
+			if (player != null)
+			{
+				player.GetCharacterModel().DestroyConstructionProps();
+			}
+		}, ConstructionTime);
 	}
 
 	/// <summary>
@@ -15,7 +37,9 @@ public class CutSceneManager : Singleton<CutSceneManager>
 	/// </summary>
 	public AudioClipDefinition GetAndClearMusicOverride()
 	{
-		return null;
+		AudioClipDefinition musicOverride = _musicOverride;
+		_musicOverride = null;
+		return musicOverride;
 	}
 
 	public void ShowGhostLowerForcefield()
@@ -24,5 +48,6 @@ public class CutSceneManager : Singleton<CutSceneManager>
 
 	public void SetFirstLevelIntroSpeechOverride(string speechName)
 	{
+		_firstLevelIntroOverride = speechName;
 	}
 }

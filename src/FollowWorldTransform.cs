@@ -5,7 +5,15 @@ using UnityEngine;
 /// </summary>
 public class FollowWorldTransform : MonoBehaviour
 {
+    public Transform Target;
+
     public void UpdatePosition()
     {
+        transform.position = Target.position;
+    }
+
+    void Update()
+    {
+        UpdatePosition();
     }
 }

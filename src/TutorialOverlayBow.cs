@@ -1,12 +1,6 @@
-using UnityEngine;
-
 /// <summary>
-/// Shows the bow controls.
+/// Shows the bow's controls for a while, once the bow has been bought.
 /// </summary>
-public class TutorialOverlayBow : MonoBehaviour
+public class TutorialOverlayBow : TutorialOverlay
 {
-	public void Show()
-	{
-		gameObject.SetActive(true);
-	}
 }

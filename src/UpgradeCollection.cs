@@ -21,12 +21,12 @@ public class UpgradeCollection : MonoBehaviour
 
     public int GetUpgradedInt(UpgradeType upgradeType, float baseValue)
     {
-        return 0;
+        return (int)GetUpgradedFloat(upgradeType, baseValue);
     }
 
     public float GetUpgradedFloat(UpgradeType upgradeType, float baseValue)
     {
-        return 0f;
+        return baseValue;
     }
 
     public int GetUpgradeLevel(UpgradeType upgradeType)

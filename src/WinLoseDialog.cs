@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Tells the player a round is won or lost.
+/// Tells the player the round is lost.
 /// </summary>
 public class WinLoseDialog : MonoBehaviour
 {
@@ -12,5 +12,6 @@ public class WinLoseDialog : MonoBehaviour
 
 	public void ShowLoss()
 	{
+		gameObject.SetActive(true);
 	}
 }

@@ -1,7 +1,8 @@
-// Stand-in for the Unity engine's Animator: the engine is not available here. No blending and no
-// curves: an animator runs the states of a plain controller description that the host hands it
-// (each state's length, the state after it, possibly chosen by a bool parameter, and animation
-// events at given times, sent by name to the animator's object as the engine does).
+// Stand-in for the Unity engine's Animator: the engine is not available here. No blending: an
+// animator runs the states of a plain controller description that the host hands it (each state's
+// length, the state after it, possibly chosen by a bool parameter, animation events at given times,
+// sent by name to the animator's object as the engine does, and at most a turn of child transforms
+// from one local rotation to another over the state, so that a swung sword moves).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -38,6 +39,7 @@ namespace UnityEngine
         public float Length;
         public readonly List<(string condition, string state)> Next = new List<(string, string)>();
         public readonly List<(float time, string function)> Events = new List<(float, string)>();
+        public readonly List<(string path, Vector3 from, Vector3 to)> Turns = new List<(string, Vector3, Vector3)>();
 
         /// <summary>
         /// Host-facing: the state that follows once this one has run its length; with a condition,
@@ -56,6 +58,16 @@ namespace UnityEngine
         public AnimatorStateDescription Event(float time, string function)
         {
             Events.Add((time, function));
+            return this;
+        }
+
+        /// <summary>
+        /// Host-facing: turns the child at the path (below the animator's object, parts joined by
+        /// '/') from one local rotation to another over the state's length.
+        /// </summary>
+        public AnimatorStateDescription Turn(string path, Vector3 from, Vector3 to)
+        {
+            Turns.Add((path, from, to));
             return this;
         }
     }
@@ -137,6 +149,23 @@ namespace UnityEngine
             }
             float before = _time;
             _time += deltaTime * speed;
+            foreach (var turn in state.Turns)
+            {
+                Transform target = transform;
+                foreach (string part in turn.path.Split('/'))
+                {
+                    for (int i = 0; i < target.childCount; i++)
+                    {
+                        if (target.GetChild(i).name == part)
+                        {
+                            target = target.GetChild(i);
+                            break;
+                        }
+                    }
+                }
+                float progress = state.Length > 0f ? Mathf.Clamp01(_time / state.Length) : 1f;
+                target.localRotation = Quaternion.Slerp(Quaternion.Euler(turn.from), Quaternion.Euler(turn.to), progress);
+            }
             foreach (var animationEvent in state.Events)
             {
                 if (animationEvent.time > before && animationEvent.time <= _time)
