@@ -237,6 +237,7 @@ public static partial class GameScene
         level("Level4", (EnemyType.Swordsman1, new Vector3(-3f, 0f, 6f)), (EnemyType.Swordsman1, new Vector3(3f, 0f, 6f)));
         level("Level5", (EnemyType.Swordsman1, new Vector3(0f, 0f, 6f)));
 
+        buildProjectiles(prefabs);
         GameObject vfx = prefab("HitVFX");
         vfx.AddComponent<ParticleSystem>();
         Make<AttackManager>("AttackManager", a =>

@@ -50,6 +50,7 @@ public class MechBodyPart : MonoBehaviour
         }
         Volume volume = GetComponent<Volume>();
         Frame frame = volume.GetCurrentFrame();
+        AttackManager attackManager = Singleton<AttackManager>.Instance;
         float reach = reachInVoxels * volume.VoxelSize * volume.transform.lossyScale.x;
         var hits = new List<PicaVoxelPoint>();
         for (int i = 0; i < frame.Voxels.Length; i++)
@@ -58,7 +59,7 @@ public class MechBodyPart : MonoBehaviour
             if (isLeft(frame.Voxels[i]) && distanceToQuad(frame.GetVoxelWorldPosition(point), a, b, c, d) <= reach)
             {
                 frame.Voxels[i].Value = 1;
-                frame.Voxels[i].Color = Singleton<AttackManager>.Instance.HitColor;
+                frame.Voxels[i].Color = attackManager.HitColor;
                 hits.Add(point);
             }
         }
@@ -66,8 +67,8 @@ public class MechBodyPart : MonoBehaviour
         {
             return false;
         }
-        Singleton<AttackManager>.Instance.CreateSwordHitVFX(frame.GetVoxelWorldPosition(hits[0]));
-        Singleton<DelegateScheduler>.Instance.Schedule(() => removeVoxels(frame, hits), Singleton<AttackManager>.Instance.VoxelCutDuration);
+        attackManager.CreateSwordHitVFX(frame.GetVoxelWorldPosition(hits[0]));
+        Singleton<DelegateScheduler>.Instance.Schedule(() => removeVoxels(frame, hits), attackManager.VoxelCutDuration);
         DisconnectSegmentsAfterCut(hits, attackID, impactDirection, knockbackOnImpact);
         return true;
     }
@@ -134,21 +135,13 @@ public class MechBodyPart : MonoBehaviour
         Frame frame = volume.GetCurrentFrame();
         List<BodyPartVoxelGroup> groups = findGroups(frame);
         bool isRoot = ParentConnection == null || ParentConnection.ConnectionArrayPositions == null || ParentConnection.ConnectionArrayPositions.Count == 0;
-        BodyPartVoxelGroup largest = null;
-        bool isConnected = false;
+        // The root part keeps its largest group.
+        groups.Sort((x, y) => y.Positions.Count - x.Positions.Count);
         for (int i = 0; i < groups.Count; i++)
         {
-            groups[i].HasParentConnection = !isRoot && ParentConnection.ContainsAnyPoint(groups[i].Positions, frame);
-            isConnected |= groups[i].HasParentConnection;
-            if (largest == null || groups[i].Positions.Count > largest.Positions.Count)
-            {
-                largest = groups[i];
-            }
+            groups[i].HasParentConnection = isRoot ? i == 0 : ParentConnection.ContainsAnyPoint(groups[i].Positions, frame);
         }
-        if (isRoot && largest != null)
-        {
-            largest.HasParentConnection = isConnected = true;
-        }
+        bool isConnected = groups.Exists(group => group.HasParentConnection);
 
         var disconnected = new List<MechBodyPart>();
         if (!isConnected)
@@ -161,20 +154,12 @@ public class MechBodyPart : MonoBehaviour
             {
                 continue;
             }
-            var voxels = new List<VoxelAtPosition>();
-            foreach (PicaVoxelPoint point in group.Positions)
-            {
-                int index = frame.GetArrayIndex(point);
-                voxels.Add(new VoxelAtPosition { ArrayPosition = point, Voxel = frame.Voxels[index] });
-                frame.Voxels[index].Active = false;
-            }
-            Singleton<SeveredVolumeGenerator>.Instance.CreateVolumeCopy(volume, voxels, impactDirection);
+            flyOff(volume, group.Positions, impactDirection);
             foreach (MechBodyPart child in group.ChildPartsInGroup)
             {
                 severChild(ChildConnections.Find(connection => connection.BodyPart == child), disconnected, impactDirection);
             }
         }
-        frame.UpdateChunk();
         foreach (BodyPartConnection connection in ChildConnections)
         {
             if (connection.AreAllConnenctionPointsDestroyed(frame))
@@ -264,22 +249,39 @@ public class MechBodyPart : MonoBehaviour
     {
         Volume volume = part.GetComponent<Volume>();
         Frame frame = volume.GetCurrentFrame();
-        var voxels = new List<VoxelAtPosition>();
+        var points = new List<PicaVoxelPoint>();
         for (int i = 0; i < frame.Voxels.Length; i++)
         {
             if (isLeft(frame.Voxels[i]))
             {
-                voxels.Add(new VoxelAtPosition { ArrayPosition = frame.GetArrayPosition(i), Voxel = frame.Voxels[i] });
+                points.Add(frame.GetArrayPosition(i));
             }
         }
-        if (voxels.Count > 0)
-        {
-            Singleton<SeveredVolumeGenerator>.Instance.CreateVolumeCopy(volume, voxels, impactDirection);
-        }
+        flyOff(volume, points, impactDirection);
         part.gameObject.SetActive(false);
         foreach (BodyPartConnection connection in part.ChildConnections)
         {
             severChild(connection, disconnected, impactDirection);
+        }
+    }
+
+    /// <summary>
+    /// The voxels leave the volume as a severed copy.
+    /// </summary>
+    static void flyOff(Volume volume, List<PicaVoxelPoint> points, Vector3 impactDirection)
+    {
+        Frame frame = volume.GetCurrentFrame();
+        var voxels = new List<VoxelAtPosition>();
+        foreach (PicaVoxelPoint point in points)
+        {
+            int index = frame.GetArrayIndex(point);
+            voxels.Add(new VoxelAtPosition { ArrayPosition = point, Voxel = frame.Voxels[index] });
+            frame.Voxels[index].Active = false;
+        }
+        if (voxels.Count > 0)
+        {
+            Singleton<SeveredVolumeGenerator>.Instance.CreateVolumeCopy(volume, voxels, impactDirection);
+            frame.UpdateChunk();
         }
     }
 }
