@@ -13,7 +13,7 @@ using Object = UnityEngine.Object;
 /// </summary>
 public static class Commands
 {
-    public const string Help = "commands: frames N | hold KEY N | press KEY | click [BUTTON] | mousehold BUTTON N | mouse DX DY [N] | ui Type.Member [value] | status | quit";
+    public const string Help = "commands: frames N | hold KEY[+KEY] N | press KEY[+KEY] | click [BUTTON] | mousehold BUTTON N | mouse DX DY [N] | ui Type.Member [value] | status | quit";
 
     static Action<string> _print = text => { };
     static string _subtitle = "";
@@ -70,10 +70,10 @@ public static class Commands
                 break;
             case "hold":
             case "press":
-                var key = (KeyCode)Enum.Parse(typeof(KeyCode), words[1], true);
-                Input.SetKey(key, true);
+                KeyCode[] keys = words[1].Split('+').Select(key => (KeyCode)Enum.Parse(typeof(KeyCode), key, true)).ToArray();
+                Array.ForEach(keys, key => Input.SetKey(key, true));
                 Frames(number(2, 1));
-                Input.SetKey(key, false);
+                Array.ForEach(keys, key => Input.SetKey(key, false));
                 break;
             case "click":
             case "mousehold":

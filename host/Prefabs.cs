@@ -186,9 +186,10 @@ public static partial class GameScene
         return player;
     }
 
-    static Transform swordsman(EnemyType type, CharacterModel model, float maxSpeed)
+    static Transform swordsman(EnemyType type, CharacterModel model, float maxSpeed, params UpgradeType[] upgrades)
     {
         FirstPersonMover swordsman = firstPersonMover(type.ToString(), model, false, maxSpeed);
+        swordsman.GetComponent<UpgradeCollection>().Upgrades = System.Array.ConvertAll(upgrades, u => Upgrade(u));
         AISwordsmanController ai = swordsman.gameObject.AddComponent<AISwordsmanController>();
         ai.RunForwardUntilRange = 1.1f;
         ai.MaxRangeToAttack = 1.5f;
@@ -222,14 +223,15 @@ public static partial class GameScene
 
     static void buildPrefabs()
     {
+        buildUpgrades();
         CharacterModel model = characterModel();
         _playerPrefab = playerPrefab(model);
         Transform prefabs = new GameObject("Prefabs").transform;
         Make<EnemyFactory>("EnemyFactory", f => f.Enemies = new[]
         {
             new EnemyConfiguration { EnemyType = EnemyType.Swordsman1, EnemyPrefab = swordsman(EnemyType.Swordsman1, model, 3f) },
-            new EnemyConfiguration { EnemyType = EnemyType.Swordsman2, EnemyPrefab = swordsman(EnemyType.Swordsman2, model, 3.5f) },
-            new EnemyConfiguration { EnemyType = EnemyType.Swordsman3, EnemyPrefab = swordsman(EnemyType.Swordsman3, model, 4f) }
+            new EnemyConfiguration { EnemyType = EnemyType.Swordsman2, EnemyPrefab = swordsman(EnemyType.Swordsman2, model, 3.5f, UpgradeType.BlockSwords) },
+            new EnemyConfiguration { EnemyType = EnemyType.Swordsman3, EnemyPrefab = swordsman(EnemyType.Swordsman3, model, 4f, UpgradeType.BlockSwords, UpgradeType.UnbalanceOpponent, UpgradeType.KickUnlock) }
         }, prefabs);
         level("Level1", (EnemyType.Swordsman1, new Vector3(-3f, 0f, 6f)), (EnemyType.Swordsman1, new Vector3(3f, 0f, 6f)));
         level("Level2", (EnemyType.Swordsman1, new Vector3(-4f, 0f, 6f)), (EnemyType.Swordsman1, new Vector3(0f, 0f, 9f)), (EnemyType.Swordsman1, new Vector3(4f, 0f, 6f)));

@@ -8,5 +8,6 @@ public enum UpgradeType
 	BlockSwords,
 	UnbalanceOpponent,
 	ArrowWidth,
-	GoodForm
+	GoodForm,
+	Clone
 }

@@ -49,6 +49,32 @@ public static class Game
         Do("ui GameFlowManager.StartGame; hold W 80; frames 250");
     }
 
+    /// <summary>
+    /// A round on the arena with one enemy left, its AI off, standing the distance in front of the
+    /// player and facing it.
+    /// </summary>
+    public static FirstPersonMover Duel(float distance, int levelsWon = 0)
+    {
+        New();
+        for (int i = 0; i < levelsWon; i++)
+        {
+            LevelManager.Instance.IncreaseCurrentLevel();
+        }
+        StartRound();
+        Do("frames 70; hold W 50");
+        AIManager.Instance.DeactivateEnemyAI();
+        Character[] enemies = Enemies.OrderByDescending(e => e.name).ToArray();
+        for (int i = 1; i < enemies.Length; i++)
+        {
+            enemies[i].Kill();
+        }
+        var enemy = (FirstPersonMover)enemies[0];
+        enemy.transform.position = Player.transform.position + Player.transform.forward * distance;
+        enemy.transform.eulerAngles = new Vector3(0f, Player.transform.eulerAngles.y + 180f, 0f);
+        Do("frames 2");
+        return enemy;
+    }
+
     public static void KillEnemies()
     {
         foreach (Character enemy in Enemies)
