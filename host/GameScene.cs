@@ -71,6 +71,7 @@ public static partial class GameScene
     {
         Engine.Reset();
         Objects.Clear();
+        Levels.Clear();
         Application.persistentDataPath = saveFolder;
         Directory.CreateDirectory(saveFolder);
 
@@ -153,6 +154,9 @@ public static partial class GameScene
         }, managers);
 
         buildUI(ui);
+        buildGarbage(rooms);
+        buildStory(rooms);
+        buildUpgradeScreen(GameUIRoot.Instance, ui, rooms);
     }
 
     static void buildUI(Transform ui)

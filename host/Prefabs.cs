@@ -14,6 +14,14 @@ public static partial class GameScene
     const string SwordPivotPath = "Torso/SwordPivot";
 
     static FirstPersonMover _playerPrefab;
+    static readonly Dictionary<string, GameObject> Levels = new Dictionary<string, GameObject>();
+
+    // Filled in by the parts of the scene that other files build.
+    static partial void buildWalkers(List<EnemyConfiguration> enemies, CharacterModel model);
+    static partial void buildHazards();
+    static partial void buildGarbage(Transform rooms);
+    static partial void buildStory(Transform rooms);
+    static partial void buildUpgradeScreen(GameUIRoot root, Transform ui, Transform rooms);
 
     static GameObject prefab(string name)
     {
@@ -218,6 +226,7 @@ public static partial class GameScene
             child<SpawnPoint>(level.transform, "SpawnPoint", spawn.position).EnemyType = spawn.type;
         }
         Resources.Register("Prefabs/Levels/" + name, level);
+        Levels[name] = level;
         return level;
     }
 
@@ -227,17 +236,20 @@ public static partial class GameScene
         CharacterModel model = characterModel();
         _playerPrefab = playerPrefab(model);
         Transform prefabs = new GameObject("Prefabs").transform;
-        Make<EnemyFactory>("EnemyFactory", f => f.Enemies = new[]
+        var enemies = new List<EnemyConfiguration>
         {
             new EnemyConfiguration { EnemyType = EnemyType.Swordsman1, EnemyPrefab = swordsman(EnemyType.Swordsman1, model, 3f) },
             new EnemyConfiguration { EnemyType = EnemyType.Swordsman2, EnemyPrefab = swordsman(EnemyType.Swordsman2, model, 3.5f, UpgradeType.BlockSwords) },
             new EnemyConfiguration { EnemyType = EnemyType.Swordsman3, EnemyPrefab = swordsman(EnemyType.Swordsman3, model, 4f, UpgradeType.BlockSwords, UpgradeType.UnbalanceOpponent, UpgradeType.KickUnlock) }
-        }, prefabs);
+        };
+        buildWalkers(enemies, model);
+        Make<EnemyFactory>("EnemyFactory", f => f.Enemies = enemies.ToArray(), prefabs);
         level("Level1", (EnemyType.Swordsman1, new Vector3(-3f, 0f, 6f)), (EnemyType.Swordsman1, new Vector3(3f, 0f, 6f)));
         level("Level2", (EnemyType.Swordsman1, new Vector3(-4f, 0f, 6f)), (EnemyType.Swordsman1, new Vector3(0f, 0f, 9f)), (EnemyType.Swordsman1, new Vector3(4f, 0f, 6f)));
         level("Level3", (EnemyType.SummonWalker, new Vector3(0f, 0f, 12f)), (EnemyType.SummonWalker, new Vector3(6f, 0f, 10f)));
         level("Level4", (EnemyType.Swordsman1, new Vector3(-3f, 0f, 6f)), (EnemyType.Swordsman1, new Vector3(3f, 0f, 6f)));
         level("Level5", (EnemyType.Swordsman1, new Vector3(0f, 0f, 6f)));
+        buildHazards();
 
         buildProjectiles(prefabs);
         GameObject vfx = prefab("HitVFX");

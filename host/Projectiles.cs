@@ -66,6 +66,7 @@ public static partial class GameScene
         GameObject severed = prefab("SeveredBodyPart");
         severed.AddComponent<Rigidbody>();
         severed.AddComponent<PlaySoundOnHitGround>();
+        severed.AddComponent<GarbageTarget>();
         VoxelBox("Volume", severed.transform, Vector3.zero, 1, 1, 1, false);
         Make<SeveredVolumeGenerator>("SeveredVolumeGenerator", g =>
         {
