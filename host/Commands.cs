@@ -100,14 +100,15 @@ public static class Commands
     }
 
     /// <summary>
-    /// Calls a public method of the scene's object of that type, as a button does, or sets the value
-    /// of the UI control in that field, as the player does.
+    /// Calls a public method of the scene's object of that type, or of the shown object of that name
+    /// that has it, as a button does, or sets the value of the UI control in that field, as the
+    /// player does.
     /// </summary>
     static string ui(string target, string value)
     {
         string[] parts = target.Split('.');
         Component component = GameScene.Objects.Values.FirstOrDefault(c => c.GetType().Name == parts[0])
-            ?? Object.FindObjectsOfType<Component>().FirstOrDefault(c => c.GetType().Name == parts[0]);
+            ?? Object.FindObjectsOfType<Component>().FirstOrDefault(c => c.GetType().Name == parts[0] || c.name == parts[0] && c.GetType().GetMethod(parts[1]) != null);
         if (component == null)
         {
             return "no " + parts[0] + "\n";

@@ -1,10 +1,13 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
-/// Shows the player's clones.
+/// Shows how many clones the player has left.
 /// </summary>
 public class CloneUI : MonoBehaviour
 {
+	public Text CountLabel;
+
 	public void Show()
 	{
 		gameObject.SetActive(true);
@@ -13,5 +16,10 @@ public class CloneUI : MonoBehaviour
 	public void Hide()
 	{
 		gameObject.SetActive(false);
+	}
+
+	private void Update()
+	{
+		CountLabel.text = "Clones " + Singleton<CloneManager>.Instance.GetNumClones();
 	}
 }
