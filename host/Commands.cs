@@ -147,6 +147,9 @@ public static class Commands
         text.AppendLine(player == null ? "player: none" : $"player: {(player.IsAlive() ? "alive" : "dead")}, weapon {player.GetEquippedWeaponType()}, energy {energy?.GetEnergy():0.0}/{energy?.GetMaxEnergy()}, at {player.transform.position}, facing {player.transform.eulerAngles.y:0}");
         IEnumerable<Character> enemies = Object.FindObjectsOfType<Character>().Where(c => c.IsAlive() && !c.IsPlayer && !c.IsNeutral);
         text.AppendLine("enemies alive: " + string.Join(", ", enemies.Select(e => e.name + " at " + e.transform.position)));
+        GarbageTarget[] garbage = Object.FindObjectsOfType<GarbageTarget>();
+        int carried = garbage.Count(g => g.IsCarried()), collected = garbage.Count(g => g.State == GarbageState.InGarbageShute);
+        text.AppendLine($"garbage: {garbage.Length - carried - collected} lying, {carried} carried, {collected} in the chute or garbage room; garbage robots at work: {Object.FindObjectsOfType<GarbageRobot>().Count(r => r.IsAlive())}");
         IEnumerable<Component> panels = typeof(GameUIRoot).GetFields().Select(f => f.GetValue(GameUIRoot.Instance) as Component);
         text.AppendLine("panels open: " + string.Join(", ", panels.Where(p => p.gameObject.activeSelf).Select(p => p.GetType().Name)));
         return text.ToString();

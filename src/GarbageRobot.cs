@@ -171,12 +171,13 @@ public class GarbageRobot : Character
             else
             {
                 _isMoving = false;
-                // The callback is cleared before it can fire again, so each move reports arrival
-                // only once.
-                if (_moveArrivedCallback != null)
+                // The callback is cleared before it fires, so each move reports arrival only once
+                // and the callback may start the next move.
+                Action arrivedCallback = _moveArrivedCallback;
+                _moveArrivedCallback = null;
+                if (arrivedCallback != null)
                 {
-                    _moveArrivedCallback();
-                    _moveArrivedCallback = null;
+                    arrivedCallback();
                 }
             }
         }
