@@ -75,10 +75,6 @@ public class AIMortarWalkerController : AIController
             return;
         }
 
-        // This resets the reference position every frame, so the predictive diff below only
-        // measures movement within the current frame, plus the random error.
-        _lastPlayerPosition = _playerTransform.position;
-
         var aimTargetPosition = _playerTransform.position + _aimOffset;
 
         var vecToPlayerDiff = aimTargetPosition - transform.position;
