@@ -1,15 +1,16 @@
 using UnityEngine;
 
 /// <summary>
-/// Switches the enemies' AI: enemies from spawn points come in with it off and fight once the round
-/// starts.
+/// Switches the enemies' AI: enemies spawned for a level come in with it off and fight once the
+/// round starts; one summoned during a fight joins it.
 /// </summary>
 public class AIManager : Singleton<AIManager>
 {
 	public void OnEnemySpawnedFromSpawnPoint(Transform enemy)
 	{
 		Singleton<CharacterTracker>.Instance.AddSpawnedEnemy(enemy.GetComponent<Character>());
-		setAIEnabled(enemy.GetComponents<AIController>(), false);
+		GameFlowManager gameFlow = Singleton<GameFlowManager>.Instance;
+		setAIEnabled(enemy.GetComponents<AIController>(), gameFlow.IsInCombat() && !gameFlow.HasWonRound());
 	}
 
 	public void ActivateEnemyAI()

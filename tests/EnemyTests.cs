@@ -106,6 +106,7 @@ public class EnemyTests
             if (summoned.Length > 0)
             {
                 Assert.Single(summoned);
+                Assert.True(summoned[0].GetComponent<AIController>().enabled);
                 summonTimes.Add(Time.time);
                 if (summonTimes.Count == 1)
                 {
@@ -127,7 +128,6 @@ public class EnemyTests
     public void SawBladeCutsACharacterAndStopsAtItsStartAfterVictory()
     {
         round(2);
-        AIManager.Instance.DeactivateEnemyAI();
         SawBlade saw = Object.FindObjectsOfType<SawBlade>().Single();
         Vector3 from = saw.transform.position;
         Game.Do("frames 1");
@@ -135,6 +135,7 @@ public class EnemyTests
         Vector3 ahead = saw.transform.position + (saw.transform.position - from).normalized * 1.5f + new Vector3(0.1f, 0f, 0f);
         Transform victim = EnemyFactory.Instance.SpawnEnemy(EnemyType.Swordsman1, ahead, ahead + Vector3.right);
         AIManager.Instance.OnEnemySpawnedFromSpawnPoint(victim);
+        AIManager.Instance.DeactivateEnemyAI();
         Game.Do("frames 30");
         Assert.False(victim.GetComponent<Character>().IsAlive());
         Game.KillEnemies();
