@@ -202,15 +202,15 @@ public static partial class GameScene
         ai.RunForwardUntilRange = 1.1f;
         ai.MaxRangeToAttack = 1.5f;
         ai.HorzinotalCursorMovementPerRelativeRotation = 0.05f;
-        ai.WaitBetweenAttacks = new MinMaxRange { Min = 1f, Max = 2f };
-        ai.WaitBetweenJumps = new MinMaxRange { Min = 6f, Max = 12f };
-        ai.JumpKickFrequency = new MinMaxRange { Min = 0.2f, Max = 0.4f };
-        ai.StrafeDuration = new MinMaxRange { Min = 0.5f, Max = 1f };
-        ai.WaitbetweenStrafes = new MinMaxRange { Min = 3f, Max = 6f };
+        ai.WaitBetweenAttacks = range(1f, 2f);
+        ai.WaitBetweenJumps = range(6f, 12f);
+        ai.JumpKickFrequency = range(0.2f, 0.4f);
+        ai.StrafeDuration = range(0.5f, 1f);
+        ai.WaitbetweenStrafes = range(3f, 6f);
         ai.AllowStrafing = true;
         EnemySpeaker speaker = swordsman.gameObject.AddComponent<EnemySpeaker>();
         speaker.IdleSpeechName = "SwordsmanIdle";
-        speaker.WaitBetweenIdleSpeak = new MinMaxRange { Min = 10f, Max = 20f };
+        speaker.WaitBetweenIdleSpeak = range(10f, 20f);
         return swordsman.transform;
     }
 
