@@ -25,7 +25,7 @@ public static partial class GameScene
         robot.PropellerRotator.RotationSpeed = new Vector3(0f, 720f, 0f);
         EnemySpeaker speaker = root.AddComponent<EnemySpeaker>();
         speaker.IdleSpeechName = "GarbageRobotIdle";
-        speaker.WaitBetweenIdleSpeak = new MinMaxRange { Min = 8f, Max = 16f };
+        speaker.WaitBetweenIdleSpeak = range(8f, 16f);
         root.AddComponent<AIGarbageRobotController>();
 
         Floor("GarbageRoomFloor", rooms, new Vector3(20f, -20f, 4f), new Vector3(8f, 0.2f, 8f));
