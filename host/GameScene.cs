@@ -92,7 +92,7 @@ public static partial class GameScene
         Make<HumanFactsManager>("HumanFactsManager", m =>
         {
             m.SpreadsheetPathUnderAssets = "HumanFacts";
-            m.AgeRange = new MinMaxRange { Min = 18, Max = 70 };
+            m.AgeRange = range(18f, 70f);
             m.FavouriteColors = new[]
             {
                 new HumanFavouriteColor { ColorName = "Red", ColorValue = new Color(0.9f, 0.2f, 0.2f) },
