@@ -45,14 +45,28 @@ public static partial class GameScene
     }
 
     /// <summary>
+    /// Floors and the forcefield are this thick, so that a body knocked two units into one is pushed
+    /// back out on the side it came from.
+    /// </summary>
+    const float SolidDepth = 3.5f;
+
+    /// <summary>
+    /// A solid box tagged as the environment, such as a wall.
+    /// </summary>
+    public static Transform Wall(string name, Transform parent, Vector3 center, Vector3 size)
+    {
+        Transform wall = Node(name, parent, center);
+        wall.gameObject.tag = "Environment";
+        wall.gameObject.AddComponent<Collider>().size = size;
+        return wall;
+    }
+
+    /// <summary>
     /// A solid box the characters stand on: a Floor, tagged as the environment.
     /// </summary>
     public static void Floor(string name, Transform parent, Vector3 topCenter, Vector3 size)
     {
-        Transform floor = Node(name, parent, topCenter - new Vector3(0f, size.y / 2f, 0f));
-        floor.gameObject.tag = "Environment";
-        floor.gameObject.AddComponent<Collider>().size = size;
-        floor.gameObject.AddComponent<Floor>();
+        Wall(name, parent, topCenter - new Vector3(0f, size.y / 2f, 0f), size).gameObject.AddComponent<Floor>();
     }
 
     static T panel<T>(string name, Transform ui, bool isShown = true) where T : Component
@@ -123,8 +137,8 @@ public static partial class GameScene
 
         // The rooms around the lift shaft at x 0, z -15.
         Transform rooms = Node("Rooms", null, Vector3.zero);
-        Floor("StartRoomFloor", rooms, new Vector3(0f, -40f, -21f), new Vector3(8f, 0.2f, 8f));
-        Floor("UpgradeRoomFloor", rooms, new Vector3(0f, -20f, -21f), new Vector3(8f, 0.2f, 8f));
+        Floor("StartRoomFloor", rooms, new Vector3(0f, -40f, -21f), new Vector3(8f, SolidDepth, 8f));
+        Floor("UpgradeRoomFloor", rooms, new Vector3(0f, -20f, -21f), new Vector3(8f, SolidDepth, 8f));
         Transform startSpawn = Node("StartRoomSpawnPoint", rooms, new Vector3(0f, -40f, -21f));
         Transform upgradeSpawn = Node("UpgradeRoomSpawnPoint", rooms, new Vector3(0f, -20f, -21f));
         ArenaLift lift = Make<ArenaLift>("ArenaLift", l =>
@@ -136,10 +150,11 @@ public static partial class GameScene
             Collider inside = l.gameObject.AddComponent<Collider>();
             inside.isTrigger = true;
             inside.center = new Vector3(0f, 1f, 0f);
-            inside.size = new Vector3(3.6f, 2f, 3.6f);
-            Floor("LiftFloor", l.transform, Vector3.zero, new Vector3(4f, 0.2f, 4f));
+            inside.size = new Vector3(3.2f, 2f, 3.2f);
+            Floor("LiftFloor", l.transform, Vector3.zero, new Vector3(4f, SolidDepth, 4f));
         });
         lift.transform.position = new Vector3(0f, -40f, -15f);
+        buildWalls(rooms);
         Make<ArenaLiftManager>("ArenaLiftManager", m => m.Lift = lift, managers);
         buildUpgradeStation(rooms, ui);
 
@@ -157,6 +172,26 @@ public static partial class GameScene
         buildGarbage(rooms);
         buildStory(rooms);
         buildUpgradeScreen(GameUIRoot.Instance, ui, rooms);
+    }
+
+    /// <summary>
+    /// The walls round the arena's floor (x -16 to 16, z -13 to 21) and round the lift's stop at its
+    /// south edge (x -2 to 2, z -17 to -13), 14 high, above any knockback, and 16 deep, so that a body
+    /// knocked into a corner of the lift's stop comes back out on the arena; the forcefield fills the
+    /// gap in the north wall.
+    /// </summary>
+    static void buildWalls(Transform rooms)
+    {
+        const float depth = 16f;
+        var side = new Vector3(depth, 24f, 34f + 2f * depth);
+        Wall("WestWall", rooms, new Vector3(-16f - depth / 2f, 2f, 4f), side);
+        Wall("EastWall", rooms, new Vector3(16f + depth / 2f, 2f, 4f), side);
+        foreach (float x in new[] { -9f, 9f })
+        {
+            Wall("NorthWall", rooms, new Vector3(x, 2f, 21f + depth / 2f), new Vector3(14f, 24f, depth));
+            Wall("SouthWall", rooms, new Vector3(x, 2f, -13f - depth / 2f), new Vector3(14f, 24f, depth));
+        }
+        Wall("LiftStopWall", rooms, new Vector3(0f, 2f, -15f - depth / 2f), new Vector3(4f, 24f, depth - 4f));
     }
 
     static void buildUI(Transform ui)

@@ -28,12 +28,12 @@ public static partial class GameScene
         speaker.WaitBetweenIdleSpeak = range(8f, 16f);
         root.AddComponent<AIGarbageRobotController>();
 
-        Floor("GarbageRoomFloor", rooms, new Vector3(20f, -20f, 4f), new Vector3(8f, 0.2f, 8f));
+        Floor("GarbageRoomFloor", rooms, new Vector3(36f, -20f, 4f), new Vector3(8f, SolidDepth, 8f));
         GarbageManager manager = Singleton<GarbageManager>.Instance;
         manager.GarbageRobotPrefab = robot;
         manager.GarbageDoors = new[] { Node("GarbageDoorWest", rooms, new Vector3(-17f, 3f, 12f)), Node("GarbageDoorEast", rooms, new Vector3(17f, 3f, 12f)) };
-        manager.GarbageChute = Node("GarbageChute", rooms, new Vector3(20f, 3f, 4f));
-        manager.GarbageRoom = Node("GarbageRoom", rooms, new Vector3(20f, -19f, 4f));
+        manager.GarbageChute = Node("GarbageChute", rooms, new Vector3(36f, 3f, 4f));
+        manager.GarbageRoom = Node("GarbageRoom", rooms, new Vector3(36f, -19f, 4f));
         manager.WaitBeforeCollection = 8f;
     }
 }

@@ -137,7 +137,8 @@ public static partial class GameScene
         model.SwordHitArea = bladeCutArea(sword.transform, new Vector3(0f, 0f, 0.7f), new Vector3(0.1f, 0.1f, 1.4f), new Vector3(0f, 0f, 0.05f), new Vector3(0f, 0f, 1.4f));
         model.BowTransform = VoxelBox("Bow", model.TorsoTransform, new Vector3(-0.3f, 0f, 0.4f), 1, 8, 1).transform;
         model.ArrowHolder = Node("ArrowHolder", model.TorsoTransform, new Vector3(0f, 0.1f, 0.5f));
-        model.FloorCollider = box(root.transform, "FloorCollider", new Vector3(0f, 0.05f, 0f), new Vector3(0.6f, 0.1f, 0.4f), false).transform;
+        // The body's solid box, that it stands on and that keeps others off; death takes it away.
+        model.FloorCollider = box(root.transform, "FloorCollider", new Vector3(0f, 1f, 0f), new Vector3(0.8f, 2f, 0.8f), false).transform;
         box(root.transform, "SwordBlockArea", new Vector3(0f, 1.5f, 0.8f), new Vector3(1f, 0.8f, 0.6f), true).gameObject.AddComponent<SwordBlockArea>();
         model.ConstructionProps = new[] { Node("ConstructionScaffold", root.transform, Vector3.zero).gameObject };
         return model;
@@ -220,7 +221,7 @@ public static partial class GameScene
     static GameObject level(string name, params (EnemyType type, Vector3 position)[] spawnPoints)
     {
         GameObject level = prefab(name);
-        Floor("ArenaFloor", level.transform, new Vector3(0f, 0f, 4f), new Vector3(32f, 0.2f, 34f));
+        Floor("ArenaFloor", level.transform, new Vector3(0f, 0f, 4f), new Vector3(32f, SolidDepth, 34f));
         foreach (var spawn in spawnPoints)
         {
             child<SpawnPoint>(level.transform, "SpawnPoint", spawn.position).EnemyType = spawn.type;
@@ -248,7 +249,7 @@ public static partial class GameScene
         level("Level2", (EnemyType.Swordsman1, new Vector3(-4f, 0f, 6f)), (EnemyType.Swordsman1, new Vector3(0f, 0f, 9f)), (EnemyType.Swordsman1, new Vector3(4f, 0f, 6f)));
         level("Level3", (EnemyType.SummonWalker, new Vector3(0f, 0f, 12f)), (EnemyType.SummonWalker, new Vector3(6f, 0f, 10f)));
         level("Level4", (EnemyType.Swordsman1, new Vector3(-3f, 0f, 6f)), (EnemyType.Swordsman1, new Vector3(3f, 0f, 6f)));
-        level("Level5", (EnemyType.Swordsman1, new Vector3(0f, 0f, 6f)));
+        level("Level5", (EnemyType.Swordsman1, new Vector3(4f, 0f, 6f)));
         buildHazards();
 
         buildProjectiles(prefabs);

@@ -8,9 +8,9 @@ public static partial class GameScene
     /// </summary>
     static partial void buildStory(Transform rooms)
     {
-        Floor("WayOut", Levels["Level5"].transform, new Vector3(0f, 0f, 25f), new Vector3(4f, 0.2f, 8f));
+        Floor("WayOut", Levels["Level5"].transform, new Vector3(0f, 0f, 25f), new Vector3(4f, SolidDepth, 8f));
         CutSceneManager cutScenes = CutSceneManager.Instance;
-        cutScenes.Forcefield = box(rooms, "Forcefield", new Vector3(0f, 1.5f, 21f), new Vector3(4f, 3f, 0.2f), false).gameObject;
+        cutScenes.Forcefield = box(rooms, "Forcefield", new Vector3(0f, 4f, 21f + SolidDepth / 2f), new Vector3(4f, 8f, SolidDepth), false).gameObject;
         cutScenes.Ghost = Node("Ghost", rooms, new Vector3(0f, 1f, 25f)).gameObject;
         cutScenes.ColorSwapper = Make<AmplifyColorSwapper>("ColorGrading", s =>
         {

@@ -84,7 +84,7 @@ public static partial class GameScene
         screen.UpgradedVFX = new GameObject("UpgradedVFX", typeof(RectTransform), typeof(ParticleSystem)).GetComponent<ParticleSystem>();
         screen.UpgradedVFX.transform.SetParent(screen.transform, false);
         // After an upgrade the robot throws the player about 7 units back: the room goes on behind it.
-        Floor("UpgradeRoomBackFloor", rooms, new Vector3(0f, -20f, -29f), new Vector3(8f, 0.2f, 8f));
+        Floor("UpgradeRoomBackFloor", rooms, new Vector3(0f, -20f, -29f), new Vector3(8f, SolidDepth, 8f));
         root.CloneUI.CountLabel = label("CloneCount", root.CloneUI.transform);
         CloneManager.Instance.SpareBodySpawnPoint = Node("SpareBodySpawnPoint", rooms, new Vector3(-3.5f, -20f, -24.5f));
         CloneManager.Instance.SpareBodySpacing = new Vector3(1f, 0f, 0f);

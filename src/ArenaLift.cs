@@ -88,7 +88,7 @@ public class ArenaLift : MonoBehaviour
     void OnTriggerStay(Collider other)
     {
         FirstPersonMover player = Singleton<CharacterTracker>.Instance.GetPlayer();
-        if (player != null && other.GetComponentInParent<FirstPersonMover>() == player)
+        if (player != null && !other.isTrigger && other.GetComponentInParent<FirstPersonMover>() == player)
         {
             _isPlayerTouching = true;
         }

@@ -123,7 +123,7 @@ public class AudioTests
     public void ASeveredPartHittingTheGroundPlaysItsSoundOnceNotWhileItSlides()
     {
         Game.Duel(1f);
-        Game.Do("click; frames 400");
+        Game.Do("click; hold D 9; frames 400");
         // The parts lie in a heap; the head is lifted clear of it and dropped.
         Transform head = Object.FindObjectsOfType<PlaySoundOnHitGround>().Single(p => p.name.EndsWith("Head")).transform;
         head.position += new Vector3(2f, 1f, 0f);

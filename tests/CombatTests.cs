@@ -71,7 +71,8 @@ public class CombatTests
         FirstPersonMover enemy = Game.Duel(1f);
         Character killed = null;
         GlobalEventManager.Instance.AddEventListener<Character>(GlobalEvents.CharacterKilled, c => killed = c);
-        Game.Do("click; frames 120");
+        // A side strike, the strafe key held while it readies, cuts through the neck.
+        Game.Do("click; hold D 9; frames 120");
         Assert.Same(enemy, killed);
         Assert.Equal(1, severedParts("Head"));
         Transform head = Object.FindObjectsOfType<PlaySoundOnHitGround>().First(p => p.name.EndsWith("Head")).transform;

@@ -43,6 +43,24 @@ public class EnemyTests
     }
 
     [Fact]
+    public void TwoEnemiesSpawnedOnOneSpotSeparateAndStayOnTheFloor()
+    {
+        // This seed draws the same spawn point for both of Level2's swordsmen.
+        Game.New(5);
+        LevelManager.Instance.IncreaseCurrentLevel();
+        Game.Do("ui GameFlowManager.StartGame");
+        Character[] enemies = Game.Enemies;
+        Assert.Equal(enemies[0].transform.position, enemies[1].transform.position);
+        for (int frame = 0; frame < 600; frame++)
+        {
+            Game.Do("frames 1");
+            Assert.All(enemies, e => Assert.InRange(e.transform.position.y, -0.01f, 0.01f));
+        }
+        Vector3 apart = enemies[0].transform.position - enemies[1].transform.position;
+        Assert.InRange(new Vector3(apart.x, 0f, apart.z).magnitude, 0.79f, 1f);
+    }
+
+    [Fact]
     public void SwordsmanTurnsToThePlayerClosesInAndStrikes()
     {
         FirstPersonMover enemy = Game.Duel(6f);
@@ -51,8 +69,10 @@ public class EnemyTests
         Game.Do("frames 30");
         Vector3 toPlayer = Game.Player.transform.position - enemy.transform.position;
         Assert.InRange(Mathf.DeltaAngle(enemy.transform.eulerAngles.y, WorldQueries.GetRotationYFromDirection(toPlayer)), -10f, 10f);
+        float distanceAtKill = float.MaxValue;
+        GlobalEventManager.Instance.AddEventListener<Character>(GlobalEvents.CharacterKilled, c => distanceAtKill = (Game.Player.transform.position - enemy.transform.position).magnitude);
         Game.Do("frames 200");
-        Assert.InRange((Game.Player.transform.position - enemy.transform.position).magnitude, 0f, 1.5f);
+        Assert.InRange(distanceAtKill, 0f, 1.5f);
         Assert.False(Game.Player.IsAlive());
     }
 

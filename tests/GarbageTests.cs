@@ -13,21 +13,21 @@ public class GarbageTests
     {
         Assert.Equal(GarbageState.InGarbageShute, piece.State);
         Assert.InRange(piece.transform.position.y, -20.1f, -17f);
-        Assert.Equal(20f, piece.transform.position.x, 0);
+        Assert.Equal(36f, piece.transform.position.x, 0);
     }
 
     [Fact]
     public void AfterAWinRobotsCarrySeveredPartsAndDroppedWeaponsToTheChute()
     {
         Game.Duel(1f);
-        Game.Do("click; frames 120");
+        Game.Do("click; hold D 9; frames 120");
         GarbageTarget[] pieces = garbage();
         Assert.Contains(pieces, p => p.SortingWeaponType == WeaponType.Sword);
         Assert.Contains(pieces, p => p.name.StartsWith("SeveredBodyPart"));
         Assert.Empty(Object.FindObjectsOfType<GarbageRobot>());
         Game.Do("frames 660");
         Assert.Contains(pieces, p => p.IsCarried());
-        Game.Do("frames 540");
+        Game.Do("frames 780");
         Assert.All(pieces, assertInGarbageRoom);
         Assert.Empty(Object.FindObjectsOfType<GarbageRobot>());
     }

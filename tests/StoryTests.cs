@@ -20,6 +20,10 @@ public class StoryTests
             LevelManager.Instance.IncreaseCurrentLevel();
         }
         Game.StartRound();
+        // The forcefield holds the human on the arena while the enemy stands.
+        AIManager.Instance.DeactivateEnemyAI();
+        Game.Do("hold W 490");
+        Assert.InRange(Game.Player.transform.position.z, 20f, 21f);
         Game.KillEnemies();
         CutSceneManager cutScenes = CutSceneManager.Instance;
         Assert.False(cutScenes.Forcefield.activeSelf);
@@ -28,7 +32,7 @@ public class StoryTests
         Assert.Equal(1, listens("GhostLowerForcefield"));
         string human = HumanFactsManager.Instance.GetCurrentHumanFacts().GetFullName();
 
-        Game.Do("hold W 470");
+        Game.Do("hold W 60");
         Assert.Equal(1, MetagameProgressManager.Instance.GetNumHumansEscaped());
         Assert.Equal(0, LevelManager.Instance.GetNumberOfLevelsWon());
         Assert.Equal(-40f, Game.Player.transform.position.y, 2);

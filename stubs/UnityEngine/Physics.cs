@@ -1,8 +1,10 @@
 // Stand-in for the Unity engine's physics (Rigidbody, Collider, Collision, Physics): the engine is
-// not available here. Plain: a non-kinematic body moves by its velocity under gravity and rests on
-// top of the solid collider under it; colliders are axis-aligned boxes; each frame an overlapping
-// pair gets OnTriggerEnter then OnTriggerStay when one is a trigger, else OnCollisionEnter then
-// OnCollisionStay when one has a rigidbody.
+// not available here. Plain: a non-kinematic body moves by its velocity under gravity, moving bodies
+// push each other apart, and each is pushed out of the solid colliders it overlaps the shortest way
+// that frees it of them all, coming to rest on what holds it up;
+// colliders are axis-aligned boxes; each frame an overlapping pair gets OnTriggerEnter then
+// OnTriggerStay when one is a trigger, else OnCollisionEnter then OnCollisionStay when one has a
+// rigidbody.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -54,7 +56,6 @@ namespace UnityEngine
     public static class Physics
     {
         const float ContactMargin = 0.01f;
-        const float StepUpTolerance = 0.1f;
 
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
@@ -93,70 +94,186 @@ namespace UnityEngine
             a.Min.y <= b.Max.y + margin && b.Min.y <= a.Max.y + margin &&
             a.Min.z <= b.Max.z + margin && b.Min.z <= a.Max.z + margin;
 
+        /// <summary>
+        /// A moving body's solid colliders, and how far the body has moved since they were measured.
+        /// </summary>
+        class Body
+        {
+            public Rigidbody Rigidbody;
+            public List<Box> Boxes = new List<Box>();
+            public Vector3 Moved;
+        }
+
         internal static void Simulate(float deltaTime)
         {
-            List<Box> boxes = liveBoxes();
-            foreach (Rigidbody body in Engine._rigidbodies.ToArray())
+            var bodies = new Dictionary<Rigidbody, Body>();
+            var solids = new List<Box>();
+            foreach (Box box in liveBoxes())
             {
-                if (!body.isKinematic && !body._destroyed && Engine.IsLive(body.gameObject))
+                if (box.Collider.isTrigger)
                 {
-                    move(body, boxes, deltaTime);
+                    continue;
                 }
+                if (box.Body == null || box.Body.isKinematic)
+                {
+                    solids.Add(box);
+                    continue;
+                }
+                if (!bodies.TryGetValue(box.Body, out Body body))
+                {
+                    bodies[box.Body] = body = new Body { Rigidbody = box.Body };
+                }
+                body.Boxes.Add(box);
+            }
+            foreach (Rigidbody rigidbody in Engine._rigidbodies.ToArray())
+            {
+                if (!rigidbody.isKinematic && !rigidbody._destroyed && Engine.IsLive(rigidbody.gameObject))
+                {
+                    if (rigidbody.useGravity)
+                    {
+                        rigidbody.velocity += gravity * deltaTime;
+                    }
+                    Vector3 step = rigidbody.velocity * deltaTime;
+                    rigidbody.transform.position += step;
+                    if (bodies.TryGetValue(rigidbody, out Body body))
+                    {
+                        body.Moved = step;
+                    }
+                }
+            }
+
+            // Moving bodies push each other apart, then the solid colliders push them out.
+            var moving = new List<Body>(bodies.Values);
+            for (int i = 0; i < moving.Count; i++)
+            {
+                for (int j = i + 1; j < moving.Count; j++)
+                {
+                    foreach (Box box in moving[j].Boxes)
+                    {
+                        separate(moving[i], box, moving[j]);
+                    }
+                }
+            }
+            foreach (Body body in moving)
+            {
+                pushOut(body, solids);
             }
             sendContacts(liveBoxes());
         }
 
-        static void move(Rigidbody body, List<Box> boxes, float deltaTime)
+        /// <summary>
+        /// Pushes the body out of another moving body's box the shortest way, halfway, and the other
+        /// body the other half.
+        /// </summary>
+        static void separate(Body body, Box box, Body other)
         {
-            if (body.useGravity)
+            foreach (Box own in body.Boxes)
             {
-                body.velocity += gravity * deltaTime;
-            }
-            float bottomBefore = float.MaxValue;
-            foreach (Box box in boxes)
-            {
-                if (box.Body == body && !box.Collider.isTrigger)
-                {
-                    bottomBefore = Mathf.Min(bottomBefore, box.Min.y);
-                }
-            }
-            Vector3 step = body.velocity * deltaTime;
-            body.transform.position += step;
-            if (bottomBefore == float.MaxValue || body.velocity.y > 0f)
-            {
-                return;
-            }
-
-            // The highest solid top under the body that it reached during this step holds it.
-            float support = float.MinValue;
-            float bottomAfter = bottomBefore + step.y;
-            foreach (Box own in boxes)
-            {
-                if (own.Body != body || own.Collider.isTrigger)
+                Vector3 min = own.Min + body.Moved, max = own.Max + body.Moved;
+                Vector3 otherMin = box.Min + (other?.Moved ?? Vector3.zero), otherMax = box.Max + (other?.Moved ?? Vector3.zero);
+                if (min.x >= otherMax.x || otherMin.x >= max.x || min.y >= otherMax.y || otherMin.y >= max.y ||
+                    min.z >= otherMax.z || otherMin.z >= max.z)
                 {
                     continue;
                 }
-                Box moved = own;
-                moved.Min += step;
-                moved.Max += step;
-                foreach (Box other in boxes)
+                Vector3 push = Vector3.zero;
+                float least = float.MaxValue;
+                for (int axis = 0; axis < 3; axis++)
                 {
-                    if (other.Body == body || other.Collider.isTrigger ||
-                        moved.Min.x >= other.Max.x || other.Min.x >= moved.Max.x ||
-                        moved.Min.z >= other.Max.z || other.Min.z >= moved.Max.z)
+                    Vector3 unit = axis == 0 ? Vector3.right : axis == 1 ? Vector3.up : Vector3.forward;
+                    float forward = Vector3.Dot(otherMax - min, unit), back = Vector3.Dot(max - otherMin, unit);
+                    if (Mathf.Min(forward, back) < least)
                     {
-                        continue;
-                    }
-                    if (bottomAfter <= other.Max.y && bottomBefore >= other.Max.y - StepUpTolerance)
-                    {
-                        support = Mathf.Max(support, other.Max.y);
+                        least = Mathf.Min(forward, back);
+                        push = forward < back ? unit * forward : unit * -back;
                     }
                 }
+                shift(body, push / 2f);
+                shift(other, push / -2f);
             }
-            if (support > float.MinValue)
+        }
+
+        /// <summary>
+        /// Lifts each of the body's boxes onto the solid colliders it has sunk into from above, then
+        /// pushes it out of the others one at a time, the shortest way that runs into no further solid,
+        /// so that solids that meet hold as one.
+        /// </summary>
+        static void pushOut(Body body, List<Box> solids)
+        {
+            const float tolerance = ContactMargin / 100f;
+            foreach (Box own in body.Boxes)
             {
-                body.transform.position += new Vector3(0f, support - bottomAfter, 0f);
-                body.velocity = Vector3.zero;
+                foreach (Box solid in solids)
+                {
+                    Box at = shifted(own, body.Moved);
+                    if (overlaps(at, solid, 0f) && solid.Max.y < (at.Min.y + at.Max.y) / 2f)
+                    {
+                        shift(body, Vector3.up * (solid.Max.y - at.Min.y));
+                    }
+                }
+                for (int round = 0; round < 4; round++)
+                {
+                    Box at = shifted(own, body.Moved);
+                    List<Box> inside = solids.FindAll(solid => overlaps(at, solid, -tolerance));
+                    if (inside.Count == 0)
+                    {
+                        break;
+                    }
+                    Vector3 push = Vector3.zero;
+                    float least = float.MaxValue;
+                    foreach (Box solid in inside)
+                    {
+                        foreach (Vector3 unit in new[] { Vector3.right, -Vector3.right, Vector3.up, Vector3.down, Vector3.forward, -Vector3.forward })
+                        {
+                            float distance = exit(at, solid, unit);
+                            for (int tries = 0; tries < solids.Count; tries++)
+                            {
+                                Box there = shifted(at, unit * distance);
+                                int hit = solids.FindIndex(other => overlaps(there, other, -tolerance) &&
+                                    !inside.Exists(held => held.Collider == other.Collider));
+                                if (hit < 0)
+                                {
+                                    break;
+                                }
+                                distance += exit(there, solids[hit], unit);
+                            }
+                            if (distance < least)
+                            {
+                                least = distance;
+                                push = unit * distance;
+                            }
+                        }
+                    }
+                    shift(body, push);
+                }
+            }
+        }
+
+        static Box shifted(Box box, Vector3 offset) =>
+            new Box { Collider = box.Collider, Body = box.Body, Min = box.Min + offset, Max = box.Max + offset };
+
+        /// <summary>
+        /// How far the box must move along the axis direction to leave the solid.
+        /// </summary>
+        static float exit(Box box, Box solid, Vector3 unit) =>
+            Vector3.Dot(unit.x + unit.y + unit.z > 0f ? solid.Max - box.Min : solid.Min - box.Max, unit);
+
+        /// <summary>
+        /// Moves the body and stops its motion against the push; a body pushed up has landed and rests.
+        /// </summary>
+        static void shift(Body body, Vector3 push)
+        {
+            body.Rigidbody.transform.position += push;
+            body.Moved += push;
+            Vector3 direction = push.normalized;
+            float against = Vector3.Dot(body.Rigidbody.velocity, direction);
+            if (push.y > 0f)
+            {
+                body.Rigidbody.velocity = Vector3.zero;
+            }
+            else if (against < 0f)
+            {
+                body.Rigidbody.velocity -= direction * against;
             }
         }
 
