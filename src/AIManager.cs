@@ -10,6 +10,8 @@ public class AIManager : Singleton<AIManager>
 	{
 		Singleton<CharacterTracker>.Instance.AddSpawnedEnemy(enemy.GetComponent<Character>());
 		GameFlowManager gameFlow = Singleton<GameFlowManager>.Instance;
+		// Turned off first, which hands a swordsman its sword, then on again while the fight is on.
+		setAIEnabled(enemy.GetComponents<AIController>(), false);
 		setAIEnabled(enemy.GetComponents<AIController>(), gameFlow.IsInCombat() && !gameFlow.HasWonRound());
 	}
 

@@ -140,8 +140,14 @@ public class EnemyTests
         // The summoned swordsman counts for the level, and a dead walker summons no more.
         walker.Kill();
         Assert.False(GameFlowManager.Instance.HasWonRound());
+        var lines = new List<string>();
+        Commands.Watch(lines.Add);
         Game.Do("frames 600");
-        Assert.Single(Game.Enemies);
+        var swordsman = (FirstPersonMover)Assert.Single(Game.Enemies);
+        // It is handed its sword as the level's enemies are, and strikes the player when it reaches him.
+        Assert.Equal(WeaponType.Sword, swordsman.GetEquippedWeaponType());
+        Assert.Contains("sound: BeginSwordSwings", lines);
+        Assert.False(Game.Player.IsAlive());
     }
 
     [Fact]
