@@ -170,7 +170,7 @@ namespace UnityEngine
             foreach (Box own in body.Boxes)
             {
                 Vector3 min = own.Min + body.Moved, max = own.Max + body.Moved;
-                Vector3 otherMin = box.Min + (other?.Moved ?? Vector3.zero), otherMax = box.Max + (other?.Moved ?? Vector3.zero);
+                Vector3 otherMin = box.Min + other.Moved, otherMax = box.Max + other.Moved;
                 if (min.x >= otherMax.x || otherMin.x >= max.x || min.y >= otherMax.y || otherMin.y >= max.y ||
                     min.z >= otherMax.z || otherMin.z >= max.z)
                 {
@@ -223,7 +223,7 @@ namespace UnityEngine
                     float least = float.MaxValue;
                     foreach (Box solid in inside)
                     {
-                        foreach (Vector3 unit in new[] { Vector3.right, -Vector3.right, Vector3.up, Vector3.down, Vector3.forward, -Vector3.forward })
+                        foreach (Vector3 unit in Directions)
                         {
                             float distance = exit(at, solid, unit);
                             for (int tries = 0; tries < solids.Count; tries++)
@@ -248,6 +248,8 @@ namespace UnityEngine
                 }
             }
         }
+
+        static readonly Vector3[] Directions = { Vector3.right, -Vector3.right, Vector3.up, Vector3.down, Vector3.forward, -Vector3.forward };
 
         static Box shifted(Box box, Vector3 offset) =>
             new Box { Collider = box.Collider, Body = box.Body, Min = box.Min + offset, Max = box.Max + offset };
