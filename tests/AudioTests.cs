@@ -8,23 +8,13 @@ using Xunit;
 /// </summary>
 public class AudioTests
 {
-    /// <summary>
-    /// The lines the host prints from now on: "sound: " and the clip or sentence, "subtitle: " and the text.
-    /// </summary>
-    static List<string> listen()
-    {
-        var lines = new List<string>();
-        Commands.Watch(lines.Add);
-        return lines;
-    }
-
     static float volume(string clip) => Object.FindObjectsOfType<WorldAudioSource>().Single(s => s.name == clip).GetComponent<AudioSource>().volume;
 
     [Fact]
     public void CombatMusicOnRoundStartVictoryMusicAndSoundVolumesFollowTheSettings()
     {
         Game.New();
-        List<string> lines = listen();
+        List<string> lines = Game.Listen();
         Game.StartRound();
         Assert.Contains("sound: CombatMusic", lines);
         Assert.Equal(0.6f, volume("CombatMusic"));
@@ -47,7 +37,7 @@ public class AudioTests
         {
             Game.StartRound();
             Game.KillEnemies();
-            List<string> lines = listen();
+            List<string> lines = Game.Listen();
             Game.Do("frames 240");
             commentary.Add(lines.Last(l => l.StartsWith("subtitle: ")));
             LevelManager.Instance.ResetCurrentLevelToStart();
@@ -64,13 +54,13 @@ public class AudioTests
     public void SubtitlesShowOnlyWhenTheSettingIsOn()
     {
         Game.New();
-        List<string> lines = listen();
+        List<string> lines = Game.Listen();
         Game.Do("ui SettingsMenu.Show; ui SettingsMenu.SubtitlesToggle false; ui SettingsMenu.OnReturnToGameClicked; ui GameFlowManager.StartGame; frames 2");
         Assert.Contains("sound: Welcome to the arena, folks. A fresh human steps up to fight.", lines);
         Assert.DoesNotContain(lines, l => l.StartsWith("subtitle: "));
         Game.Do("ui SettingsMenu.SubtitlesToggle true");
         Game.Restart();
-        lines = listen();
+        lines = Game.Listen();
         Game.Do("ui GameFlowManager.StartGame; frames 2");
         Assert.Contains("subtitle: Welcome to the arena, folks. A fresh human steps up to fight.", lines);
     }
@@ -104,7 +94,7 @@ public class AudioTests
         const string Reminder = "sound: The lift is waiting, human. Get in.";
         Game.New();
         ReturnToElevatorManager.Instance.WaitBeforeSpeech = 5f;
-        List<string> lines = listen();
+        List<string> lines = Game.Listen();
         Game.StartRound();
         Game.KillEnemies();
         Game.StepOutAndBackIntoLift();
@@ -127,7 +117,7 @@ public class AudioTests
         // The parts lie in a heap; the head is lifted clear of it and dropped.
         Transform head = Object.FindObjectsOfType<PlaySoundOnHitGround>().Single(p => p.name.EndsWith("Head")).transform;
         head.position += new Vector3(2f, 1f, 0f);
-        List<string> lines = listen();
+        List<string> lines = Game.Listen();
         Game.Do("frames 60");
         Assert.Single(lines, "sound: BodyPartsHitGround");
         for (int frame = 0; frame < 60; frame++)

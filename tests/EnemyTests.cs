@@ -140,8 +140,7 @@ public class EnemyTests
         // The summoned swordsman counts for the level, and a dead walker summons no more.
         walker.Kill();
         Assert.False(GameFlowManager.Instance.HasWonRound());
-        var lines = new List<string>();
-        Commands.Watch(lines.Add);
+        List<string> lines = Game.Listen();
         Game.Do("frames 600");
         var swordsman = (FirstPersonMover)Assert.Single(Game.Enemies);
         // It is handed its sword as the level's enemies are, and strikes the player when it reaches him.

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -73,6 +74,16 @@ public static class Game
         enemy.transform.eulerAngles = new Vector3(0f, Player.transform.eulerAngles.y + 180f, 0f);
         Do("frames 2");
         return enemy;
+    }
+
+    /// <summary>
+    /// The lines the host prints from now on: "sound: " and the clip or sentence, "subtitle: " and the text.
+    /// </summary>
+    public static List<string> Listen()
+    {
+        var lines = new List<string>();
+        Commands.Watch(lines.Add);
+        return lines;
     }
 
     public static void KillEnemies()
