@@ -192,6 +192,20 @@ public static partial class GameScene
             Wall("SouthWall", rooms, new Vector3(x, 2f, -13f - depth / 2f), new Vector3(14f, 24f, depth));
         }
         Wall("LiftStopWall", rooms, new Vector3(0f, 2f, -15f - depth / 2f), new Vector3(4f, 24f, depth - 4f));
+
+        // Below them, from under the start room (y -44) to the arena's walls (y -10), the walls round the
+        // rooms (x -4 to 4, z -33 to -17) and the shaft (x -2 to 2, z -17 to -13), 4 deep: each room
+        // opens 4 high into the shaft, and the shaft only into the rooms and onto the arena.
+        foreach (float sign in new[] { -1f, 1f })
+        {
+            Wall("RoomSideWall", rooms, new Vector3(6f * sign, -27f, -25f), new Vector3(4f, 34f, 24f));
+            Wall("ShaftSideWall", rooms, new Vector3(3f * sign, -27f, -15f), new Vector3(2f, 34f, 4f));
+        }
+        Wall("StartRoomBackWall", rooms, new Vector3(0f, -33.75f, -27f), new Vector3(8f, 20.5f, 4f));
+        Wall("UpgradeRoomBackWall", rooms, new Vector3(0f, -17f, -35f), new Vector3(8f, 14f, 4f));
+        Wall("ShaftNorthWall", rooms, new Vector3(0f, -22f, -11f), new Vector3(8f, 44f, 4f));
+        Wall("ShaftSouthWall", rooms, new Vector3(0f, -29.75f, -19f), new Vector3(4f, 12.5f, 4f));
+        Wall("ShaftSouthWall", rooms, new Vector3(0f, -13f, -19f), new Vector3(4f, 6f, 4f));
     }
 
     static void buildUI(Transform ui)

@@ -60,6 +60,21 @@ public class FlowTests
     }
 
     [Fact]
+    public void WallsKeepThePlayerInTheStartRoomAndOnTheRidingLift()
+    {
+        Game.New();
+        Game.Do("ui GameFlowManager.StartGame; frames 30; mouse 4 0 5; hold W 120; frames 60");
+        Assert.Equal(-40f, Game.Player.transform.position.y, 2);
+
+        Game.New();
+        bool arrived = false;
+        GlobalEventManager.Instance.AddEventListener(GlobalEvents.ArenaLiftArrived, () => arrived = Game.Player.transform.position.y == 0f);
+        Game.Do("ui GameFlowManager.StartGame; hold W 80; hold D 60; frames 200");
+        Assert.True(arrived);
+        Assert.True(ArenaLiftManager.Instance.IsPlayerInLift());
+    }
+
+    [Fact]
     public void KillingTheLastEnemyWinsTheRoundAndTheLiftDownSetsUpTheNextLevel()
     {
         Game.New();
