@@ -112,9 +112,9 @@ public class AIMortarWalkerController : AIController
             }
             else if (distToPlayer < _targetDistanceToPlayer - TargetDistanceBuffer)
             {
-                // Backing away is held off until the current strafe has ended, so it never mixes
-                // with a sideways slide.
-                if (Time.time > _endStrafe)
+                // Backing away is held off while a strafe is under way, so it never mixes with a
+                // sideways slide.
+                if (Time.time < _startStrafe || Time.time > _endStrafe)
                 {
                     _character.SetDownKeyDown(true);
                 }
@@ -148,7 +148,7 @@ public class AIMortarWalkerController : AIController
                     float velocityBeingUsedForFire = getFireVelocityHorizontal(vecToPlayerDiff);
                     // Lead time is horizontal distance over horizontal launch speed. For 20 m at
                     // 10 m/s, the player is led by 2 s of estimated velocity.
-                    float timeToArriveHorizontal = distToPlayer / velocityBeingUsedForFire;
+                    float timeToArriveHorizontal = new Vector3(vecToPlayerDiff.x, 0.0f, vecToPlayerDiff.z).magnitude / velocityBeingUsedForFire;
                     vecToPlayerDiff += _estimatedPlayerVelocity * timeToArriveHorizontal;
 
                     distToPlayer = vecToPlayerDiff.magnitude;

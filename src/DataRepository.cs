@@ -1,5 +1,7 @@
 using UnityEngine;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
+using System;
 using System.IO;
 
 
@@ -49,8 +51,33 @@ public class DataRepository : Singleton<DataRepository>
     {
         return new JsonSerializerSettings
         {
-            TypeNameHandling = TypeNameHandling.All
+            TypeNameHandling = TypeNameHandling.All,
+            // The saves lie in a folder the user can write, so a file may name only the game's
+            // own types and the framework's values and collections of them.
+            SerializationBinder = new SaveTypesBinder()
         };
+    }
+
+    private class SaveTypesBinder : DefaultSerializationBinder
+    {
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type type = base.BindToType(assemblyName, typeName);
+            if (!isSaveType(type))
+            {
+                throw new JsonSerializationException("A save may not name the type " + type.FullName);
+            }
+            return type;
+        }
+
+        private static bool isSaveType(Type type)
+        {
+            if (type.IsGenericType)
+            {
+                return type.Namespace == "System.Collections.Generic" && Array.TrueForAll(type.GetGenericArguments(), isSaveType);
+            }
+            return type.Assembly == typeof(DataRepository).Assembly || type.IsPrimitive || type == typeof(string);
+        }
     }
 
     public bool FileExists(string fileName)

@@ -308,7 +308,7 @@ public class FirstPersonMover : Character
     _horizontalMeasurementIndex++;
     // The measurements form a ring of recent per-frame horizontal cursor deltas, which
     // GetHorizontalCursorMovementSum totals.
-    if (_horizontalMeasurementIndex >= _horizontalCursorMovements.Count - 1) {
+    if (_horizontalMeasurementIndex >= _horizontalCursorMovements.Count) {
       _horizontalMeasurementIndex = 0;
     }
     // Jump pressed while already airborne becomes a kick attempt instead of a second jump.
@@ -475,7 +475,9 @@ public class FirstPersonMover : Character
               GameObject.Destroy(_nockedArrow.gameObject);
               _nockedArrow = null;
               _characterModel.SetUpperBool("HasNockedArrow", false);
-              CameraHolderAnimator.SetBool("HasNockedArrow", false);
+              if (CameraHolderAnimator != null) {
+                CameraHolderAnimator.SetBool("HasNockedArrow", false);
+              }
               if (IsPlayer) {
                 Singleton<GameUIRoot>.Instance.EnergyUI.SetErrorLabelVisible("Hold to draw...");
               }

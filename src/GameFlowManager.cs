@@ -240,6 +240,7 @@ public class GameFlowManager : Singleton<GameFlowManager>
 		UpgradeManager.Instance.ResetPlayerUpgrades();
 		_hasRoundStarted = false;
 		_hasWonRound = false;
+		_hasPlayerDied = false;
 
 		FirstPersonMover player = CharacterTracker.Instance.GetPlayer();
 		// Unity's overloaded null check also catches a destroyed player.

@@ -94,7 +94,7 @@ public class MetagameProgressManager : Singleton<MetagameProgressManager>
 		LevelDescription levelDescription = Singleton<LevelManager>.Instance.GetCurrentLevelDescription();
 		// Returns null past the last level because no description exists there. The emperor intro
 		// plays only the first time before that stage is reached.
-		if (levelDescription.ProgressTrigger == MetagameProgress.P1_EmperorArrived && !HasReached(MetagameProgress.P1_EmperorArrived))
+		if (levelDescription != null && levelDescription.ProgressTrigger == MetagameProgress.P1_EmperorArrived && !HasReached(MetagameProgress.P1_EmperorArrived))
 		{
 			return "EmperorArrivesLevelIntro";
 		}

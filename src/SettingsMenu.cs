@@ -13,7 +13,7 @@ public class SettingsMenu : MonoBehaviour
 	public Toggle SubtitlesToggle;
 	
 	/// <summary>
-	/// Setting control values raises their change callbacks. The first two handlers check this flag
+	/// Setting control values raises their change callbacks. The first three handlers check this flag
 	/// so that populating the menu does not write settings back.
 	/// </summary>
 	private bool _hasPopulatedSettings;
@@ -106,7 +106,7 @@ public class SettingsMenu : MonoBehaviour
 	{
 		// Guards against the dropdown index going past the resolution list if that list changes
 		// while the menu is open.
-		if (ScreenResolutionDropDown.value >= Screen.resolutions.Length)
+		if (!_hasPopulatedSettings || ScreenResolutionDropDown.value >= Screen.resolutions.Length)
 		{
 			return;
 		}

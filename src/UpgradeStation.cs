@@ -60,6 +60,7 @@ public class UpgradeStation : MonoBehaviour {
         _isHoldingPlayer = false;
         _showBowTutorialOnClose = false;
         _playUpgradeAnimationOnUIClosed = false;
+        refreshUpgradeRobot();
     }
 
     void refreshUpgradeRobot() {

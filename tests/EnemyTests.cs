@@ -97,6 +97,18 @@ public class EnemyTests
     }
 
     [Fact]
+    public void MortarWalkerBacksAwayFromAPlayerTooClose()
+    {
+        Character walker = round(2);
+        AIMortarWalkerController ai = walker.GetComponent<AIMortarWalkerController>();
+        ai.enabled = false;
+        ai.enabled = true;
+        Game.Player.transform.position = walker.transform.position + new Vector3(0f, 0f, -4f);
+        Game.Do("frames 120");
+        Assert.InRange((Game.Player.transform.position - walker.transform.position).magnitude, 5.5f, 8f);
+    }
+
+    [Fact]
     public void CuttingThePowerCrystalBlowsTheWalkerUpAndKillsIt()
     {
         Character walker = round(2);

@@ -145,6 +145,13 @@ public class FlowTests
         Assert.Equal(0.3f, SettingsManager.Instance.GetSoundVolume());
         Assert.Equal(0.3f, GameUIRoot.Instance.SettingsMenu.SoundVolume.value);
         Assert.True(GameUIRoot.Instance.SettingsMenu.InvertMouseToggle.isOn);
+
+        // A window size that is not in the list stays when the menu opens.
+        Screen.SetResolution(1600, 900, true);
+        Game.Do("ui SettingsMenu.OnReturnToGameClicked; ui SettingsMenu.Show");
+        int width = Screen.width;
+        Screen.SetResolution(1920, 1080, true);
+        Assert.Equal(1600, width);
     }
 
     [Fact]

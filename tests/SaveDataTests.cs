@@ -62,6 +62,7 @@ public class SaveDataTests
         }
         Assert.Equal(7, count);
         Assert.Null(levels.GetCurrentLevelDescription());
+        Assert.Null(MetagameProgressManager.Instance.GetLevelIntroOverrideForCurrentLevel());
     }
 
     [Fact]
@@ -78,6 +79,10 @@ public class SaveDataTests
         Assert.Equal(1, LevelManager.Instance.GetNumberOfLevelsWon());
         Assert.True(MetagameProgressManager.Instance.HasReached(MetagameProgress.P1_EmperorArrived));
         Assert.True(MetagameProgressManager.Instance.HasBeatenFirstLevelOnce());
+
+        // A save may name only the game's own types.
+        Assert.Throws<Newtonsoft.Json.JsonSerializationException>(() => Newtonsoft.Json.JsonConvert.DeserializeObject<object>(
+            "{\"$type\":\"System.Text.StringBuilder, System.Private.CoreLib\"}", DataRepository.CreateSettings()));
     }
 
     [Fact]
