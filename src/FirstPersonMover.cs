@@ -100,7 +100,7 @@ public class FirstPersonMover : Character
     // This runs after the block area's original scale is captured, because refreshUpgrades scales
     // relative to it.
     refreshUpgrades();
-    Singleton<GlobalEventManager>.Instance.AddEventListener<UpgradeDescription>("UpgradeCompleted", onUpgradeCompleted);
+    Singleton<GlobalEventManager>.Instance.AddEventListener<UpgradeDescription>(GlobalEvents.UpgradeCompleted, onUpgradeCompleted);
     _characterModel.UpperAnimator.SetFloat("AttackSpeed", AttackSpeed);
     base.Start();
   }
@@ -108,7 +108,7 @@ public class FirstPersonMover : Character
   {
     // Removes the listener so the event manager holds no callback to a destroyed mover.
     Singleton<GlobalEventManager>.Instance.RemoveEventListener<UpgradeDescription>(
-      "UpgradeCompleted", onUpgradeCompleted);
+      GlobalEvents.UpgradeCompleted, onUpgradeCompleted);
     base.OnDestroy();
   }
   void onUpgradeCompleted(UpgradeDescription upgrade) {
@@ -424,7 +424,7 @@ public class FirstPersonMover : Character
               if (IsPlayer) {
                 if (_attackKeyDown || _secondAttackKeyDown) {
                   Singleton<GlobalEventManager>.Instance.Dispatch(
-                    "InsufficientEnergyAttempt",
+                    GlobalEvents.InsufficientEnergyAttempt,
                     Singleton<ProjectileManager>.Instance.ArrowEnergyCost);
                 }
               }
@@ -584,7 +584,7 @@ public class FirstPersonMover : Character
         _energySource.Consume(energyNeeded);
       } else {
         Singleton<GlobalEventManager>.Instance.Dispatch(
-          "InsufficientEnergyAttempt", energyNeeded);
+          GlobalEvents.InsufficientEnergyAttempt, energyNeeded);
         return;
       }
     }
@@ -1038,7 +1038,7 @@ public class FirstPersonMover : Character
     }
     // Only the player's switches are broadcast.
     if (IsPlayer) {
-      Singleton<GlobalEventManager>.Instance.Dispatch("PlayerWeaponChanged");
+      Singleton<GlobalEventManager>.Instance.Dispatch(GlobalEvents.PlayerWeaponChanged);
     }
   }
   public Vector3 GetCenterOfChestPosition() {

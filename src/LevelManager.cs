@@ -175,7 +175,7 @@ public class LevelManager : Singleton<LevelManager>
 		
 		if (levelDescription.ProgressTrigger != MetagameProgress.P0_None)
 		{
-			Singleton<GlobalEventManager>.Instance.Dispatch<MetagameProgress>("LevelSpawnedWithProgressTrigger", levelDescription.ProgressTrigger);
+			Singleton<GlobalEventManager>.Instance.Dispatch<MetagameProgress>(GlobalEvents.LevelSpawnedWithProgressTrigger, levelDescription.ProgressTrigger);
 		}
 	}
 	

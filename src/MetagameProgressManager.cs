@@ -30,7 +30,7 @@ public class MetagameProgressManager : Singleton<MetagameProgressManager>
 		
 		// A listener that fires once: only the first "LevelDefeated" after Initialize sets the
 		// flag, until Initialize runs again.
-		Singleton<GlobalEventManager>.Instance.AddEventListenerOnce("LevelDefeated", new Action(onLevelDefeated));
+		Singleton<GlobalEventManager>.Instance.AddEventListenerOnce(GlobalEvents.LevelDefeated, new Action(onLevelDefeated));
 	}
 	
 	private void saveData()
@@ -70,7 +70,7 @@ public class MetagameProgressManager : Singleton<MetagameProgressManager>
 		// Only the progress stage is reset; NumHumansEscaped and HasBeatenFirstLevelOnce keep
 		// their values.
 		SetProgress(MetagameProgress.P0_None);
-		Singleton<GlobalEventManager>.Instance.Dispatch("MetagameDataReset");
+		Singleton<GlobalEventManager>.Instance.Dispatch(GlobalEvents.MetagameDataReset);
 	}
 	
 	public MetagameProgress GetProgress()

@@ -26,14 +26,14 @@ public class PlayerInputController : MonoBehaviour
 		
 		_timeToActivate = Time.time + 0.5f;
 		
-		Singleton<GlobalEventManager>.Instance.AddEventListener("CursorDisabled", new Action(onCursorDisabled));
+		Singleton<GlobalEventManager>.Instance.AddEventListener(GlobalEvents.CursorDisabled, new Action(onCursorDisabled));
 	}
 	
 	private void OnDestroy()
 	{
 		// Removing by a new delegate works because delegates to the same method on the same
 		// instance compare equal.
-		Singleton<GlobalEventManager>.Instance.RemoveEventListener("CursorDisabled", new Action(onCursorDisabled));	
+		Singleton<GlobalEventManager>.Instance.RemoveEventListener(GlobalEvents.CursorDisabled, new Action(onCursorDisabled));	
 	}
 	
 	// ------------------------------------------------------------------------------------------

@@ -210,14 +210,14 @@ public class SettingsManager : Singleton<SettingsManager>
 	{
 		_data.SoundVolume = value;
 		saveData();
-		Singleton<GlobalEventManager>.Instance.Dispatch("SoundVolumeChanged");
+		Singleton<GlobalEventManager>.Instance.Dispatch(GlobalEvents.SoundVolumeChanged);
 	}
 	
 	public void SetMusicVolume(float value)
 	{
 		_data.MusicVolume = value;
 		saveData();
-		Singleton<GlobalEventManager>.Instance.Dispatch("MusicVolumeChanged");
+		Singleton<GlobalEventManager>.Instance.Dispatch(GlobalEvents.MusicVolumeChanged);
 	}
 	
 	public bool HasSentFeedback()

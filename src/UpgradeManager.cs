@@ -36,8 +36,8 @@ public class UpgradeManager : Singleton<UpgradeManager>
 		}
 		_skillPoints--;
 		_upgrades.Add(upgrade);
-		Singleton<GlobalEventManager>.Instance.Dispatch("AvailableSkillPointsChanged");
-		Singleton<GlobalEventManager>.Instance.Dispatch<UpgradeDescription>("UpgradeCompleted", upgrade);
+		Singleton<GlobalEventManager>.Instance.Dispatch(GlobalEvents.AvailableSkillPointsChanged);
+		Singleton<GlobalEventManager>.Instance.Dispatch<UpgradeDescription>(GlobalEvents.UpgradeCompleted, upgrade);
 		return true;
 	}
 
@@ -50,12 +50,12 @@ public class UpgradeManager : Singleton<UpgradeManager>
 	{
 		_upgrades.Clear();
 		_skillPoints = 0;
-		Singleton<GlobalEventManager>.Instance.Dispatch("AvailableSkillPointsChanged");
+		Singleton<GlobalEventManager>.Instance.Dispatch(GlobalEvents.AvailableSkillPointsChanged);
 	}
 
 	public void IncreaseSkillPoints()
 	{
 		_skillPoints++;
-		Singleton<GlobalEventManager>.Instance.Dispatch("AvailableSkillPointsChanged");
+		Singleton<GlobalEventManager>.Instance.Dispatch(GlobalEvents.AvailableSkillPointsChanged);
 	}
 }

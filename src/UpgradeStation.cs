@@ -40,17 +40,17 @@ public class UpgradeStation : MonoBehaviour {
     public GameObject UpgradeNotAvailableLabel;
 
     void Start() {
-        Singleton<GlobalEventManager>.Instance.AddEventListener("AvailableSkillPointsChanged", refreshUpgradeRobot);
-        Singleton<GlobalEventManager>.Instance.AddEventListener("GameRestarted", onGameRestarted);
-        Singleton<GlobalEventManager>.Instance.AddEventListener<UpgradeDescription>("UpgradeCompleted", onUpgradeCompleted);
+        Singleton<GlobalEventManager>.Instance.AddEventListener(GlobalEvents.AvailableSkillPointsChanged, refreshUpgradeRobot);
+        Singleton<GlobalEventManager>.Instance.AddEventListener(GlobalEvents.GameRestarted, onGameRestarted);
+        Singleton<GlobalEventManager>.Instance.AddEventListener<UpgradeDescription>(GlobalEvents.UpgradeCompleted, onUpgradeCompleted);
 
         refreshUpgradeRobot();
     }
 
     void OnDestroy() {
-        Singleton<GlobalEventManager>.Instance.RemoveEventListener("AvailableSkillPointsChanged", refreshUpgradeRobot);
-        Singleton<GlobalEventManager>.Instance.RemoveEventListener("GameRestarted", onGameRestarted);
-        Singleton<GlobalEventManager>.Instance.RemoveEventListener<UpgradeDescription>("UpgradeCompleted", onUpgradeCompleted);
+        Singleton<GlobalEventManager>.Instance.RemoveEventListener(GlobalEvents.AvailableSkillPointsChanged, refreshUpgradeRobot);
+        Singleton<GlobalEventManager>.Instance.RemoveEventListener(GlobalEvents.GameRestarted, onGameRestarted);
+        Singleton<GlobalEventManager>.Instance.RemoveEventListener<UpgradeDescription>(GlobalEvents.UpgradeCompleted, onUpgradeCompleted);
     }
 
     /// <summary>
@@ -121,7 +121,7 @@ public class UpgradeStation : MonoBehaviour {
         RobotSpine.RotateTo(new Vector3(0f, deltaAngle), FacePlayerHash, onRotationComplete);
 
         // A one-shot listener, so each activation gets exactly one close callback.
-        Singleton<GlobalEventManager>.Instance.AddEventListenerOnce("UpgradeUIClosed", onUpgradeUIClosed);
+        Singleton<GlobalEventManager>.Instance.AddEventListenerOnce(GlobalEvents.UpgradeUIClosed, onUpgradeUIClosed);
     }
 
     void onRotationComplete() {

@@ -32,11 +32,11 @@ public class UpgradeUIIcon : MonoBehaviour {
     void Awake() {
         // Every icon refreshes on any purchase, because one unlock can change CanUnlock for the
         // others. Populate must run before this event first fires.
-        Singleton<GlobalEventManager>.Instance.AddEventListener<UpgradeDescription>("UpgradeCompleted", onUpgradeCompleted);
+        Singleton<GlobalEventManager>.Instance.AddEventListener<UpgradeDescription>(GlobalEvents.UpgradeCompleted, onUpgradeCompleted);
     }
 
     void OnDestroy() {
-        Singleton<GlobalEventManager>.Instance.RemoveEventListener<UpgradeDescription>("UpgradeCompleted", onUpgradeCompleted);
+        Singleton<GlobalEventManager>.Instance.RemoveEventListener<UpgradeDescription>(GlobalEvents.UpgradeCompleted, onUpgradeCompleted);
     }
 
     void onUpgradeCompleted(UpgradeDescription upgradeCompleted) {
