@@ -58,7 +58,7 @@ public class FirstPersonMover : Character
   protected override void Awake()
   {
     base.Awake();
-    _characterModel = GameObject.Instantiate(CharacterModelPrefab) as CharacterModel;
+    _characterModel = GameObject.Instantiate(CharacterModelPrefab);
     _characterModel.transform.SetParent(transform, false);
     _characterModel.transform.localPosition = Vector3.zero;
     _characterModel.transform.localEulerAngles = Vector3.zero;

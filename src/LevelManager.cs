@@ -137,7 +137,7 @@ public class LevelManager : Singleton<LevelManager>
 		LevelDescription levelDescription = _levels[_currentLevelIndex];
 		
 		Transform levelPrefab = Resources.Load<Transform>("Prefabs/Levels/" + levelDescription.PrefabName);
-		_currentLevelTransform = Instantiate(levelPrefab) as Transform;
+		_currentLevelTransform = Instantiate(levelPrefab);
 		_currentLevelTransform.SetParent(Singleton<LevelSpecificWorldRoot>.Instance.transform, false);
 		
 		// Finds spawn points in the level just instantiated, plus any still active in the scene;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 
 /// <summary>
 /// Story progress, escaped-human count and first-win flag are saved under "MetagameData" after
@@ -30,7 +29,7 @@ public class MetagameProgressManager : Singleton<MetagameProgressManager>
 		
 		// A listener that fires once: only the first "LevelDefeated" after Initialize sets the
 		// flag, until Initialize runs again.
-		Singleton<GlobalEventManager>.Instance.AddEventListenerOnce(GlobalEvents.LevelDefeated, new Action(onLevelDefeated));
+		Singleton<GlobalEventManager>.Instance.AddEventListenerOnce(GlobalEvents.LevelDefeated, onLevelDefeated);
 	}
 	
 	private void saveData()

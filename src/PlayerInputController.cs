@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 
 public class PlayerInputController : MonoBehaviour
 {
@@ -26,14 +25,14 @@ public class PlayerInputController : MonoBehaviour
 		
 		_timeToActivate = Time.time + 0.5f;
 		
-		Singleton<GlobalEventManager>.Instance.AddEventListener(GlobalEvents.CursorDisabled, new Action(onCursorDisabled));
+		Singleton<GlobalEventManager>.Instance.AddEventListener(GlobalEvents.CursorDisabled, onCursorDisabled);
 	}
 	
 	private void OnDestroy()
 	{
 		// Removing by a new delegate works because delegates to the same method on the same
 		// instance compare equal.
-		Singleton<GlobalEventManager>.Instance.RemoveEventListener(GlobalEvents.CursorDisabled, new Action(onCursorDisabled));	
+		Singleton<GlobalEventManager>.Instance.RemoveEventListener(GlobalEvents.CursorDisabled, onCursorDisabled);	
 	}
 	
 	// ------------------------------------------------------------------------------------------
